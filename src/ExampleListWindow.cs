@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DevX.GUI.DynamicLayout;
-using DevX.GUI.Controls;
-using DevX.GUI.Variables;
-using DevX.GUI.Utils;
 
 /// <summary>
 /// 예제 목록에서 예제를 선택하는 GUI를 제어하는 SubWindowBase 클래스 파생 클래스

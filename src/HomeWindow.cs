@@ -1,5 +1,4 @@
 using UnityEngine;
-using SBJson;
 using SimpleJSON;
 using System.Collections.Generic;
 

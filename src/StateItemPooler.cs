@@ -1,4 +1,3 @@
-using NetFrames;
 using UnityEngine;
 
 public class StateItemPooler : ItemPooler<UIStateButton>

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using UnityEngine;
-using WinformThread;
+using static WinformThread;
 
 public class TaskEditor : GUIMainBase
 {

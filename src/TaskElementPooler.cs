@@ -1,4 +1,3 @@
-using NetFrames;
 using UnityEngine;
 
 public class TaskElementPooler : ItemPooler<UITaskElement>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SBJson;
 
 public class TopFrameWindow : MainWindowBase
 {

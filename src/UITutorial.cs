@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NetFrames;
 
 /// <summary>
 /// Each child of the window except its background is one tutorial page, keyed by its GameObject

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a clean engine with its own preferences file, frames stepped in-process.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected readonly string tempDir;
+
+    protected SceneTest()
+    {
+        tempDir = Path.Combine(Path.GetTempPath(), "taskeditor-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(tempDir);
+        Environment.SetEnvironmentVariable("UNITY_PREFS_FILE", Path.Combine(tempDir, "prefs.txt"));
+        PlayerPrefs.Reload();
+        Engine.output = null;
+        Engine.Clear();
+    }
+
+    protected static void Step(int frames = 1)
+    {
+        for (int i = 0; i < frames; i++) Engine.Step();
+    }
+
+    /// <summary>Types a command and runs the frame that takes it.</summary>
+    protected static void Type(string command)
+    {
+        Engine.Command(command);
+        Step();
+    }
+
+    protected static string Logged { get { lock (Engine.log) return string.Join("\n", Engine.log); } }
+
+    public virtual void Dispose()
+    {
+        Engine.Clear();
+        try { Directory.Delete(tempDir, true); } catch (IOException) { }
+    }
+}
