@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Threading;
 using UnityEngine;
+using TaldeNex;
 
 /// <summary>
 /// Shows the connection state and, while monitoring is on, keeps reconnecting to the selected port.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TaldeNex;
 
 /// <summary>
 /// Lists serial ports and can auto-detect which one has the controller.

@@ -199,7 +199,7 @@ public class UIList3 : UIItemsRootControl {
 			// up showing exactly what was written.
 			ResetPickedItems();
 			for( int i = 0 ; i < lpickedItems.Count ; i ++ ) {
-				ForcePick( lpickedItems[i], UIItemBase.SelectedState.Selected1 );
+				ForcePick( lpickedItems[i], SelectedState.Selected1 );
 			}
 		} else {
 			int startIndex = int.MaxValue;
@@ -217,7 +217,7 @@ public class UIList3 : UIItemsRootControl {
 
 			ResetPickedItems();
 			for( int i = startIndex ; i < lastIndex ; i ++ ) {
-				ForcePick( items[i], UIItemBase.SelectedState.Selected1 );
+				ForcePick( items[i], SelectedState.Selected1 );
 			}
 		}
 	}

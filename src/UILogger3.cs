@@ -32,7 +32,7 @@ public class UILogger3 : SingletonBase<UILogger3> {
 		list.Refresh();
 		// Focusing three rows before the end keeps the newest lines in view.
 		list.FocusByFloatIndex( list.ItemCount - 3 );
-		list.PickLastItem( UIItemBase.SelectedState.Selected1 );
+		list.PickLastItem( SelectedState.Selected1 );
 	}
 
 	protected override void OnAwake() {

@@ -47,7 +47,7 @@ public class UITabButtonGroup : MonoBehaviour {
 		public virtual void Tab( UITabButton2 tab ) {
 			// Re-tabbing the current tab does nothing while its window is open or it has none; a
 			// closed window gets reopened.
-			if( tab == _currentTab && tab.SelectedState == UIItemBase.SelectedState.Selected1 ) {
+			if( tab == _currentTab && tab.SelectedState == SelectedState.Selected1 ) {
 				if( _currentTab.targetWindow == null || _currentTab.targetWindow.IsOpened == true ) {
 					return;
 				}
@@ -55,7 +55,7 @@ public class UITabButtonGroup : MonoBehaviour {
 			if( _currentTab != null )
 				Untab( _currentTab );
 			
-			tab.SelectedState = UIItemBase.SelectedState.Selected1;
+			tab.SelectedState = SelectedState.Selected1;
 			_currentTab = tab;
 			// onTab gets the new index after the old tab's -1, so listeners see a close and then
 			// an open.
@@ -71,15 +71,15 @@ public class UITabButtonGroup : MonoBehaviour {
 			Untab( tabList[idx] );
 		}
 		public virtual void Untab( UITabButton2 tab ) {
-			UIItemBase.SelectedState prevState = tab.SelectedState;
-			tab.SelectedState = UIItemBase.SelectedState.Deselected;
+			SelectedState prevState = tab.SelectedState;
+			tab.SelectedState = SelectedState.Deselected;
 			
 			_currentTab = null;
 			
 			if( tab.targetWindow != null ) tab.targetWindow.Close();
 			// -1 is sent only when the tab really was selected, so untabbing all tabs at refresh
 			// stays quiet.
-			if( prevState != UIItemBase.SelectedState.Deselected && onTab != null ) onTab(-1);
+			if( prevState != SelectedState.Deselected && onTab != null ) onTab(-1);
 		}
 
 		public int GetCurrentTabIndex() {

@@ -63,6 +63,8 @@ public class UIScrollBar : MonoBehaviour
     public OnScrollBarChange onChange;
     [SerializeField] float mScroll, mSize = 1f;
     public float alpha = 1f;
+    Transform mTrans;
+    public Transform cachedTransform { get { return mTrans ?? (mTrans = transform); } }
 
     public float scrollValue
     {

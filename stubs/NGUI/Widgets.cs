@@ -63,6 +63,8 @@ public class UISprite : UIWidget
     public UIAtlas atlas;
     public Type type = Type.Simple;
     public bool fillCenter = true;
+    /// <summary>The sliced sprite's borders: left, bottom, right, top.</summary>
+    public Vector4 border = Vector4.zero;
     public float fillAmount = 1f;
 
     public string spriteName { get { return mSpriteName; } set { if (mSpriteName != value) { mSpriteName = value ?? string.Empty; MarkAsChanged(); } } }

@@ -122,8 +122,9 @@ namespace UnityEngine
     /// <summary>A dynamic font: every character is half as wide as the size asked for.</summary>
     public class Font : Object
     {
+        public delegate void FontTextureRebuildCallback();
         public static event Action<Font> textureRebuilt;
-        public Action textureRebuildCallback;
+        public FontTextureRebuildCallback textureRebuildCallback;
         public Material material { get; set; }
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
@@ -219,6 +220,7 @@ namespace UnityEngine
             return (Object[])result;
         }
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+        public static T[] LoadAll<T>(string path) where T : Object { return (T[])LoadAll(path, typeof(T)); }
 
         public static Object[] FindObjectsOfTypeAll(Type type)
         {

@@ -13,6 +13,17 @@ namespace UnityEngine
         public GUIContent(string text) { this.text = text; }
     }
 
+    public enum TextClipping { Overflow, Clip }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int horizontal { get { return left + right; } }
+        public int vertical { get { return top + bottom; } }
+    }
+
     public class GUIStyleState
     {
         public Color textColor;
@@ -28,6 +39,8 @@ namespace UnityEngine
         public FontStyle fontStyle;
         public bool wordWrap, richText, stretchWidth, stretchHeight;
         public TextAnchor alignment;
+        public TextClipping clipping;
+        public RectOffset padding = new RectOffset(), margin = new RectOffset();
         public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
         public float lineHeight { get { return fontSize * 1.2f; } }
 
@@ -132,6 +145,7 @@ namespace UnityEngine
         public GUIContent content = new GUIContent(string.Empty);
         public int pos, selectPos;
         public Vector2 scrollOffset;
+        public Vector2 graphicalCursorPos;
         public bool multiline = true;
         public bool hasSelection { get { return pos != selectPos; } }
         public string SelectedText

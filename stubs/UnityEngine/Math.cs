@@ -214,6 +214,12 @@ namespace UnityEngine
                 this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
                 this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
         }
+        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
+        {
+            Vector4 r = new Vector4();
+            for (int i = 0; i < 4; i++) r[i] = m[i, 0] * v.x + m[i, 1] * v.y + m[i, 2] * v.z + m[i, 3] * v.w;
+            return r;
+        }
         public Vector3 MultiplyPoint(Vector3 p) { return MultiplyPoint3x4(p); }
         public Vector3 MultiplyVector(Vector3 v)
         {
