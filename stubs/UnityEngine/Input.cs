@@ -84,10 +84,10 @@ namespace UnityEngine
         public static IMECompositionMode imeCompositionMode { get; set; }
         public static string compositionString { get { return string.Empty; } }
         public static Vector2 compositionCursorPos { get; set; }
-        public static bool anyKey { get { return held.Count > 0; } }
+        public static bool anyKey { get { return held.Count > 0 || held_.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKey(KeyCode key) { return held.Contains(key) || held_.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetKey(string name) { KeyCode k; return TryKey(name, out k) && GetKey(k); }
@@ -96,6 +96,18 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return mouseHeld[button]; }
         public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
+        /// <summary>Presses or releases a mouse button for this frame.</summary>
+        public static void SetMouseButton(int button, bool down)
+        {
+            mouseHeld[button] = down;
+            if (down) mouseDown[button] = true; else mouseUp[button] = true;
+        }
+        /// <summary>Holds a key (a modifier, say) until it is released here.</summary>
+        public static void HoldKey(KeyCode key, bool held)
+        {
+            if (held) { held_.Add(key); down.Add(key); } else { held_.Remove(key); up.Add(key); }
+        }
+        static readonly HashSet<KeyCode> held_ = new HashSet<KeyCode>();
         public static bool GetButton(string name) { return false; }
         public static bool GetButtonDown(string name) { return false; }
 
@@ -149,7 +161,7 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            foreach (KeyCode k in down) up.Add(k);
+            foreach (KeyCode k in down) if (!held_.Contains(k)) up.Add(k);
             held.ExceptWith(down);
             down.Clear();
             StringBuilder typed = new StringBuilder();
@@ -185,7 +197,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            held.Clear(); down.Clear(); up.Clear(); pending.Clear(); events.Clear(); axes.Clear();
+            held.Clear(); held_.Clear(); down.Clear(); up.Clear(); pending.Clear(); events.Clear(); axes.Clear();
+            for (int i = 0; i < 3; i++) { mouseHeld[i] = false; mouseDown[i] = false; mouseUp[i] = false; }
             inputString = string.Empty;
         }
     }

@@ -90,6 +90,7 @@ namespace UnityEngine
         bool activeFlag = true;
         public int layer;
         public string tag = "Untagged";
+        internal bool isPrefab;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -108,7 +109,7 @@ namespace UnityEngine
         {
             get
             {
-                if (isDestroyed || !activeFlag) return false;
+                if (isDestroyed || !activeFlag || isPrefab) return false;
                 Transform p = transform.parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }
@@ -132,6 +133,7 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
+            Engine.SerializedDefaults(c);
             if (c is Transform) transform = (Transform)c;
             components.Add(c);
             foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
