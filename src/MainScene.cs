@@ -50,6 +50,15 @@ public static partial class Scenes
         textures.refreshNow = true;
         EditModeParts = new MonoBehaviour[] { json, blocks, scratch, examples, textures };
 
+        ColorLibrary colors = main.AddComponent<ColorLibrary>();
+        foreach (KeyValuePair<string, Color> item in new Dictionary<string, Color>
+        {
+            { "button disable01", Color.gray }, { "button enable01", Color.white }, { "button hover01", Color.cyan },
+            { "button press01", Color.blue }, { "button selectL01", Color.yellow }, { "button selectR01", Color.magenta },
+            { "dim01", Color.gray }, { "white", Color.white },
+        })
+            colors.colorItems.Add(new ColorLibrary.ColorItem { key = item.Key, color = item.Value });
+
         UIAudioManager audio = main.AddComponent<UIAudioManager>();
         audio.commonButtonSound.clip = new AudioClip { name = "button" };
         audio.toggleButtonSound.clip = new AudioClip { name = "toggle" };
@@ -253,6 +262,7 @@ public static partial class Scenes
         T element = go.AddComponent<T>();
         go.AddComponent<BoxCollider>().size = new Vector3(40, UITaskElement.height, 0);
         element.background = Sprite(go, "Background", "element", 40, UITaskElement.height);
+        element.colorController = element.background.gameObject.AddComponent<ColorController>();
         if (text) Serialize(element, "_text", Label(go, "Text", string.Empty, 0, 0, 18));
         if (icon) Serialize(element, "_icon", Sprite(go, "Icon", string.Empty, UITaskElement.iconSize, UITaskElement.iconSize));
         if (text && icon) Serialize(element, "_background2", Sprite(go, "Background 2", "element", 40, UITaskElement.height));

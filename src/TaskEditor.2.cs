@@ -85,12 +85,17 @@ public class TaskEditor : GUIMainBase
 
     protected override void OnLoadUI()
     {
+        // The help view loads a task of its own first, which clears the file path.
+        string directPath = _fileFullPath;
         if (homeWindow != null)
             homeWindow.OnLoadData();
         if (topWindow != null)
             topWindow.OnLoadData();
         if (portWindow != null)
             portWindow.OnLoadData();
+
+        if (_directlyLoading)
+            OpenTSK(directPath);
     }
 
 

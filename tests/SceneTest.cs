@@ -11,6 +11,7 @@ using Xunit;
 public abstract class SceneTest : IDisposable
 {
     protected readonly string tempDir;
+    readonly string workingDir = Directory.GetCurrentDirectory();
 
     protected SceneTest()
     {
@@ -39,6 +40,7 @@ public abstract class SceneTest : IDisposable
     public virtual void Dispose()
     {
         Engine.Clear();
+        Directory.SetCurrentDirectory(workingDir);
         try { Directory.Delete(tempDir, true); } catch (IOException) { }
     }
 }

@@ -52,7 +52,15 @@ public class UIWidget : MonoBehaviour, IRendered
     }
     public bool UpdateGeometry() { bool was = changed; changed = false; return was; }
 
-    string IRendered.Shown { get { return Shown; } }
+    /// <summary>A widget scaled to nothing or fully transparent is not drawn.</summary>
+    string IRendered.Shown
+    {
+        get
+        {
+            Vector3 s = cachedTransform.localScale;
+            return Math.Abs(s.x) < 1e-3f || Math.Abs(s.y) < 1e-3f || mColor.a <= 0.001f ? null : Shown;
+        }
+    }
     internal virtual string Shown { get { return null; } }
 }
 

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the tests that run the main scene as the start builds it.
+/// </summary>
+public abstract class MainSceneTest : SceneTest
+{
+    protected MainSceneTest()
+    {
+        // The data sets are kept in a static dictionary, which a second scene in one process
+        // would fill twice.
+        HomeWindow.jsonDict.Clear();
+    }
+
+    protected static TaskEditor Editor { get { return (TaskEditor)GUIMainBase.Instance; } }
+
+    protected static void StartMain()
+    {
+        Engine.LoadScene(Scenes.BuildMain, () => Engine.EditModeUpdate(Scenes.EditModeParts));
+        Step(3);
+    }
+
+    protected static T Find<T>(string path) where T : Component
+    {
+        GameObject go = GameObject.Find(path);
+        return go == null ? null : go.GetComponent<T>();
+    }
+
+    protected static string Screen { get { return UnityEngine.Screen.Describe(); } }
+}
