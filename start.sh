@@ -4,5 +4,4 @@
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 dotnet build "$here/TaskEditor.csproj" -v q -nologo >&2
-export MONO_IOMAP=all
 exec xvfb-run -a mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"

@@ -2,7 +2,6 @@
 # Builds the program and runs every test under Mono; ends with "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")"
-export MONO_IOMAP=all
 log=$(mktemp)
 xvfb-run -a dotnet test tests/Tests.csproj 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
