@@ -1,7 +1,13 @@
 #!/usr/bin/env bash
-# Builds and starts the program under xvfb-run with what it needs from stubs/.
-# Typed commands are read from standard input (see README.md).
+# Builds and starts the program under xvfb-run with what it needs from stubs/: the serial shim
+# and the controller stand-in on COM7 (its log in controller.log). Typed commands are read from
+# standard input (see README.md). Runs in the current folder, the program's working directory.
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 dotnet build "$here/TaskEditor.csproj" -v q -nologo >&2
-exec xvfb-run -a mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"
+gcc -shared -fPIC -O2 -o "$here/bin/ptyshim.so" "$here/stubs/serial/ptyshim.c" -ldl
+python3 "$here/stubs/serial/controller.py" --dir "$PWD" --name COM7 --log "$PWD/controller.log" &
+controller=$!
+trap 'kill $controller 2>/dev/null || true' EXIT
+sleep 0.5
+LD_PRELOAD="$here/bin/ptyshim.so" xvfb-run -a mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"

@@ -2,6 +2,9 @@
 # Builds the program and runs every test under Mono; ends with "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")"
+mkdir -p bin
+gcc -shared -fPIC -O2 -o bin/ptyshim.so stubs/serial/ptyshim.c -ldl || exit 1
+export LD_PRELOAD="$PWD/bin/ptyshim.so"
 log=$(mktemp)
 xvfb-run -a dotnet test tests/Tests.csproj 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}

@@ -34,6 +34,8 @@ public static partial class Scenes
         resolution.fpsView = false;
         Add<ViewPortRoot>(root, "3D View");
         main.AddComponent<UpdateCheck>();
+        main.AddComponent<TaldeNex.TaskStringCommander>();
+        main.AddComponent<TaldeNex.TaskPacketCommander>();
 
         JsonDataHelper json = main.AddComponent<JsonDataHelper>();
         json.refreshJsonList = true;
