@@ -27,4 +27,7 @@ public abstract class MainSceneTest : SceneTest
     }
 
     protected static string Screen { get { return UnityEngine.Screen.Describe(); } }
+
+    /// <summary>The messages in the program's logger, oldest first.</summary>
+    protected static string LoggerText { get { return string.Join("\n", Editor.logger.list.GetColumns<string>(2)); } }
 }

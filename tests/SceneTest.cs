@@ -28,6 +28,19 @@ public abstract class SceneTest : IDisposable
         for (int i = 0; i < frames; i++) Engine.Step();
     }
 
+    /// <summary>Runs frames at about the engine's pace until the condition holds.</summary>
+    protected static bool StepUntil(System.Func<bool> condition, double seconds = 10)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+        return true;
+    }
+
     /// <summary>Types a command and runs the frame that takes it.</summary>
     protected static void Type(string command)
     {
