@@ -469,8 +469,8 @@ public class TaskEditor : GUIMainBase
         startInfo.WindowStyle = ProcessWindowStyle.Normal;
         startInfo.CreateNoWindow = true;
         startInfo.UseShellExecute = true;
-        // Both values are quoted so paths containing spaces reach the editor as single tokens.
-        startInfo.FileName = "\"" + displayIcon + "\"";
+        // The file path is quoted so a path containing spaces reaches the editor as one token.
+        startInfo.FileName = displayIcon;
         startInfo.Arguments = "\"" + fileFullPath + "\"";
 
         process.StartInfo = startInfo;
@@ -488,7 +488,7 @@ public class TaskEditor : GUIMainBase
         startInfo.WindowStyle = ProcessWindowStyle.Normal;
         startInfo.CreateNoWindow = true;
         startInfo.UseShellExecute = true;
-        startInfo.FileName = "\"" + displayIcon + "\"";
+        startInfo.FileName = displayIcon;
         startInfo.Arguments = "\"" + fileFullPath + "\"";
 
         process.StartInfo = startInfo;

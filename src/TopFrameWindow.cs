@@ -31,5 +31,7 @@ public class TopFrameWindow : MainWindowBase
 	
 	public void SetFileName(string fileName)
 	{
+		if (openButton.label != null)
+			openButton.label.text = fileName;
 	}
 }
