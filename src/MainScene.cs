@@ -206,6 +206,7 @@ public static partial class Scenes
         logWindow.transform.localPosition = new Vector3(0, -350, 0);
         UILogger3 logger = Add<UILogger3>(logWindow.gameObject, "Logger");
         logger.list = List<UIList3>(logger.gameObject, "List", logWindow, 1200, 90, Row<UIListItem3>("Log Row", 1200, 30, 3));
+        logger.list.useKeyFocus = false;
         editor.logger = logger;
 
         Window focus = Window<Window>(windows, "Focus", null, 10, 10);

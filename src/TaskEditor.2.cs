@@ -498,13 +498,12 @@ public class TaskEditor : GUIMainBase
 
     private void runFileBrowser()
     {
-        // Example: DataPath + "R+Scratch\Resources\Help\en" when no language code is set.
+        // Example: DataPath + "/R+Scratch/Resources/Help/en" when no language code is set.
         string filePath = string.Format("{0}/{1}",
                 "R+Scratch/Resources/Help",
                 SingletonBase<Localization>.Instance.currentLanguageCode == string.Empty ? "en" : SingletonBase<Localization>.Instance.currentLanguageCode);
 
         filePath = Path.Combine(SybeVelPath.DataPath, filePath);
-        filePath = filePath.Replace("/", "\\");
 
         System.Diagnostics.Process.Start("explorer.exe", filePath);
 

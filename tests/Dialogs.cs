@@ -14,7 +14,7 @@ public static class Dialogs
     public static Process Answer(string title, string path)
     {
         string script = string.Format(
-            "w=$(timeout 30 xdotool search --sync --onlyvisible --name '^{0}' | head -1) && xdotool windowfocus --sync $w && sleep 0.3 && xdotool type --delay 10 '{1}' && xdotool key Return",
+            "w=$(timeout 30 xdotool search --sync --onlyvisible --name '^{0}' | head -1) && timeout 10 xdotool windowfocus --sync $w; sleep 0.3; timeout 20 xdotool type --delay 10 '{1}' && timeout 5 xdotool key Return",
             title, path);
         return Process.Start(new ProcessStartInfo("bash", "-c \"" + script + "\"") { UseShellExecute = false });
     }

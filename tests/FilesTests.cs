@@ -35,7 +35,7 @@ public class FilesTests : MainSceneTest
         Type("click UI Root/Windows/Home/New Editor Project");
 
         Assert.True(StepUntil(() => EditorStartedOn(project), 30));
-        answer.WaitForExit();
+        answer.WaitForExit(60000);
         Assert.StartsWith("new project for CM-150 (en)", File.ReadAllText(project));
         Assert.Contains("Enter a name for the new project.", LoggerText);
 
@@ -77,7 +77,7 @@ public class FilesTests : MainSceneTest
         Type("dblclick UI Root/Windows/Examples/List/Items/List Row[1]");
 
         Assert.True(StepUntil(() => EditorStartedOn(project), 30));
-        answer.WaitForExit();
+        answer.WaitForExit(60000);
         Assert.Equal("example 2_LED for CAR_CONT (en): placeholder project\n", File.ReadAllText(project));
         Assert.False(Editor.exampleWindow.IsOpened);
     }
@@ -93,7 +93,7 @@ public class FilesTests : MainSceneTest
         Type("click UI Root/Windows/Top/Open");
 
         Assert.True(StepUntil(() => Editor.topWindow.GetFileName() == task, 30));
-        answer.WaitForExit();
+        answer.WaitForExit(60000);
         Type("click UI Root/Windows/Top/Tabs/Workspace");
         Assert.Contains("label:\"Turn left\"", Screen);
         Assert.Equal(task, Editor.topWindow.GetFileName());

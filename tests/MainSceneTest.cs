@@ -17,7 +17,8 @@ public abstract class MainSceneTest : SceneTest
     protected static void StartMain()
     {
         Engine.LoadScene(Scenes.BuildMain, () => Engine.EditModeUpdate(Scenes.EditModeParts));
-        Step(3);
+        // The loading window closes after 0.1 s; keys are ignored until then.
+        Step(10);
     }
 
     protected static T Find<T>(string path) where T : Component

@@ -49,6 +49,24 @@ public sealed class ProgramRun : IDisposable
         return true;
     }
 
+    /// <summary>Asks for the screen until it shows the text; false after the time given.</summary>
+    public bool WaitForScreen(string text, double seconds = 30)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds && !_process.HasExited)
+        {
+            Type("screen");
+            if (WaitFor(text, 0.5)) return true;
+        }
+        return false;
+    }
+
+    /// <summary>Waits for the program to end by itself.</summary>
+    public bool WaitForExit(double seconds = 15)
+    {
+        return _process.WaitForExit((int)(seconds * 1000));
+    }
+
     public bool HasExited { get { return _process.HasExited; } }
     public int ExitCode { get { return _process.ExitCode; } }
 

@@ -73,6 +73,7 @@ namespace UnityEngine
         static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<string> pending = new List<string>();
         static readonly List<Event> events = new List<Event>();
+        static readonly List<Event> pressed = new List<Event>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 
@@ -166,6 +167,9 @@ namespace UnityEngine
             down.Clear();
             StringBuilder typed = new StringBuilder();
             events.Clear();
+            // The keys of the last frame come up in this one.
+            foreach (Event e in pressed) events.Add(new Event { type = EventType.KeyUp, keyCode = e.keyCode, modifiers = e.modifiers });
+            pressed.Clear();
             foreach (string key in pending)
             {
                 KeyCode code; EventModifiers mods; char ch;
@@ -175,8 +179,9 @@ namespace UnityEngine
                 if ((mods & EventModifiers.Alt) != 0) down.Add(KeyCode.LeftAlt);
                 down.Add(code);
                 if (ch != '\0') typed.Append(ch);
-                events.Add(new Event { type = EventType.KeyDown, keyCode = code, modifiers = mods, character = ch });
+                pressed.Add(new Event { type = EventType.KeyDown, keyCode = code, modifiers = mods, character = ch });
             }
+            events.AddRange(pressed);
             pending.Clear();
             up.ExceptWith(down);
             held.UnionWith(down);
@@ -192,12 +197,12 @@ namespace UnityEngine
 
         internal static IEnumerable<Event> FrameEvents()
         {
-            foreach (Event e in events) yield return new Event { type = e.type, keyCode = e.keyCode, modifiers = e.modifiers, character = e.character };
+            foreach (Event e in events.ToArray()) yield return new Event { type = e.type, keyCode = e.keyCode, modifiers = e.modifiers, character = e.character };
         }
 
         internal static void Reset()
         {
-            held.Clear(); held_.Clear(); down.Clear(); up.Clear(); pending.Clear(); events.Clear(); axes.Clear();
+            held.Clear(); held_.Clear(); down.Clear(); up.Clear(); pending.Clear(); events.Clear(); pressed.Clear(); axes.Clear();
             for (int i = 0; i < 3; i++) { mouseHeld[i] = false; mouseDown[i] = false; mouseUp[i] = false; }
             inputString = string.Empty;
         }
