@@ -27,12 +27,7 @@ public static partial class Scenes
 
         main.AddComponent<Localization>();
         main.AddComponent<PlatformPluginsManager>();
-        ScreenResolution resolution = main.AddComponent<ScreenResolution>();
-        Serialize(resolution, "_resolutionSize", new Vector2(1280, ScreenHeight));
-        resolution.rootUI = root.GetComponent<UIRoot>();
-        resolution.cameraUI = camera.GetComponent<UICamera>();
-        resolution.fpsView = false;
-        Add<ViewPortRoot>(root, "3D View");
+        Resolution(root, main, camera);
         main.AddComponent<UpdateCheck>();
         main.AddComponent<TaldeNex.TaskStringCommander>();
         main.AddComponent<TaldeNex.TaskPacketCommander>();
