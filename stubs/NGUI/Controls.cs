@@ -351,6 +351,17 @@ public class UICamera : MonoBehaviour
 
     public static bool IsHighlighted(GameObject go) { return mHover == go; }
 
+    static int mInputFrame = -1;
+
+    /// <summary>Typed characters go to the selected object as OnInput, once a frame.</summary>
+    void Update()
+    {
+        if (mInputFrame == Time.frameCount) return;
+        mInputFrame = Time.frameCount;
+        if (mSel != null && mSel.activeInHierarchy && !string.IsNullOrEmpty(Input.inputString))
+            mSel.SendMessage("OnInput", Input.inputString, SendMessageOptions.DontRequireReceiver);
+    }
+
     /// <summary>The nearest collider under a screen point, through the first UI camera.</summary>
     public static bool Raycast(Vector3 inPos, out RaycastHit hit)
     {

@@ -10,7 +10,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Exclaim = 33, Quote = 39, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Colon = 58, Semicolon = 59, Equals = 61, LeftBracket = 91, Backslash = 92, RightBracket = 93, BackQuote = 96,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
@@ -151,9 +152,9 @@ namespace UnityEngine
             bool shift = (mods & EventModifiers.Shift) != 0;
             if (code >= KeyCode.A && code <= KeyCode.Z) ch = (char)(shift ? code - 32 : code);
             else if (code >= KeyCode.Alpha0 && code <= KeyCode.Alpha9) ch = (char)(code - KeyCode.Alpha0 + '0');
-            else if (code == KeyCode.Space || code == KeyCode.Period || code == KeyCode.Minus || code == KeyCode.Comma || code == KeyCode.Slash) ch = (char)code;
+            else if (code >= KeyCode.Space && code <= KeyCode.Slash || code >= KeyCode.Colon && code <= KeyCode.BackQuote) ch = (char)code;
             else if (code >= KeyCode.Keypad0 && code <= KeyCode.Keypad9) ch = (char)(code - KeyCode.Keypad0 + '0');
-            else if (code == KeyCode.KeypadPeriod) ch = '.';
+            else if (code >= KeyCode.KeypadPeriod && code <= KeyCode.KeypadPlus) ch = "./*-+"[code - KeyCode.KeypadPeriod];
             else if (code == KeyCode.Return || code == KeyCode.KeypadEnter) ch = '\n';
             else if (code == KeyCode.Backspace) ch = '\b';
             if ((mods & (EventModifiers.Control | EventModifiers.Alt)) != 0 && ch != '\n' && ch != '\b') ch = '\0';
