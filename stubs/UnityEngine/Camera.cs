@@ -41,9 +41,10 @@ namespace UnityEngine
             return orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
         }
 
+        /// <summary>A camera sees from its position and rotation; its scale plays no part.</summary>
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
-            Vector3 local = transform.InverseTransformPoint(p);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float h = HalfHeight(local.z);
             if (h == 0) h = 1e-6f;
             return new Vector3((local.x / (h * aspect) + 1f) / 2f, (local.y / h + 1f) / 2f, local.z);
@@ -51,7 +52,7 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
             float h = HalfHeight(v.z);
-            return transform.TransformPoint(new Vector3((v.x * 2f - 1f) * h * aspect, (v.y * 2f - 1f) * h, v.z));
+            return transform.position + transform.rotation * new Vector3((v.x * 2f - 1f) * h * aspect, (v.y * 2f - 1f) * h, v.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 p)
         {

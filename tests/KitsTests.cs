@@ -1,0 +1,139 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J30 to J33: the layout, effects, 3D and styling kits, attached to the main scene as a scene
+/// would and checked by what they compute.
+/// </summary>
+public class KitsTests : MainSceneTest
+{
+    static GameObject UIRootObject { get { return GameObject.Find("UI Root"); } }
+
+    [Fact]
+    public void LayoutPartsResizeOnAResolutionChange()
+    {
+        Program.Load(Scenes.BuildGraphSample);
+        Step(2);
+        XSizeRatio ratio = null;
+        UISprite sprite = null;
+        Engine.LoadScene(() =>
+        {
+            ratio = Scenes.Add<XSizeRatio>(UIRootObject, "Ratio");
+            ratio.transform.localScale = new Vector3(1, 10, 1);
+            Scenes.Serialize(ratio, "_ratio", 2f);
+            RelativeSpriteSize relative = Scenes.Add<RelativeSpriteSize>(UIRootObject, "Relative");
+            sprite = Scenes.Sprite(relative.gameObject, "Sprite", "bar", 10, 10);
+            Scenes.Serialize(relative, "_style", UIStretch.Style.Both);
+            relative.SetPercentValue(new Vector2(0.5f, 0.25f));
+        });
+        Step(3);
+        Assert.Equal(new Vector3(20, 10, 1), ratio.transform.localScale);
+        Assert.Equal(new Vector3(640, 200, 1), sprite.transform.localScale);
+
+        ratio.transform.localScale = new Vector3(1, 30, 1);
+        UnityEngine.Screen.SetResolution(1000, 400, false);
+        Step(3);
+
+        // The UI root keeps 800 units of height, so the screen is 2000 by 800 units.
+        Assert.Equal(new Vector3(60, 30, 1), ratio.transform.localScale);
+        Assert.Equal(new Vector3(1000, 200, 1), sprite.transform.localScale);
+    }
+
+    [Fact]
+    public void EffectorsReachTheirGoalAndStartStates()
+    {
+        StartMain();
+        PanelOnOff onOff = null;
+        AlphaFader fader = null;
+        Mover mover = null;
+        Transform goal = null;
+        Engine.LoadScene(() =>
+        {
+            onOff = Scenes.Add<PanelOnOff>(UIRootObject, "Panel");
+            Scenes.Sprite(onOff.gameObject, "Content", "content", 10, 10);
+            fader = Scenes.Sprite(UIRootObject, "Faded", "fade", 10, 10).gameObject.AddComponent<AlphaFader>();
+            fader.enabled = false;
+            fader.gameObject.AddComponent<EffectSwitch>();
+            goal = Scenes.Go(UIRootObject, "Goal", 300, 100).transform;
+            mover = Scenes.Add<Mover>(UIRootObject, "Mover");
+            Scenes.Serialize(mover, "_goalTransform", goal);
+        });
+
+        onOff.GoGoalState();
+        Assert.False(onOff.transform.GetChild(0).gameObject.activeSelf);
+        onOff.ToggleState();
+        Assert.True(onOff.transform.GetChild(0).gameObject.activeSelf);
+
+        // The switch fades its fader in; going to the goal fades the widget out.
+        Assert.True(fader.enabled);
+        fader.GoGoalState();
+        Step(30);
+        Assert.Equal(0f, fader.GetComponent<UIWidget>().alpha);
+        fader.GoStartState();
+        Step(30);
+        Assert.Equal(1f, fader.GetComponent<UIWidget>().alpha);
+
+        mover.GoGoalState();
+        Step(30);
+        Assert.Equal(goal.localPosition, mover.transform.localPosition);
+        mover.GoStartState();
+        Step(30);
+        Assert.Equal(Vector3.zero, mover.transform.localPosition);
+    }
+
+    [Fact]
+    public void ThreeDViewPortsFitTheirCamerasAndTheObserverDrivesTheCamera()
+    {
+        StartMain();
+        ViewPortRoot viewPorts = ViewPortRoot.Instance;
+        UI3DViewPort[] ports = new UI3DViewPort[2];
+        Camera3DController controller = null;
+        Object3DObserver observer = null;
+        Engine.LoadScene(() =>
+        {
+            for (int i = 0; i < ports.Length; i++)
+            {
+                Window window = Scenes.Window<Window>(viewPorts.gameObject, "View " + i, null, 400, 300);
+                window.transform.localPosition = new Vector3(-200 + 400 * i, 0, 0);
+                ports[i] = window.gameObject.AddComponent<UI3DViewPort>();
+                ports[i].window = window;
+                ports[i].background = window.background;
+                ports[i].cameras = new[] { Scenes.Add<Camera>(UIRootObject, "3D Camera " + i) };
+                Scenes.Closed(window);
+            }
+            Root3D root3D = Scenes.Add<Root3D>(UIRootObject, "Root3D");
+            root3D.bilboardWindowRoot = Scenes.Add<UI3DBilboardRoot>(root3D.gameObject, "Bilboards");
+            Scenes.Go(root3D.bilboardWindowRoot.gameObject, "Label Window");
+            controller = Scenes.Add<Camera3DController>(root3D.gameObject, "3D Camera Controller");
+            controller.transform.position = new Vector3(0, 0, -10);
+            root3D.camera3DController = controller;
+            observer = Scenes.Add<Object3DObserver>(root3D.gameObject, "Observer");
+        });
+        viewPorts.refreshNow = true;
+        Step(2);
+
+        // The main viewport opens; its camera covers the left half of the screen's middle.
+        Assert.True(ports[0].window.IsOpened);
+        Rect rect = ports[0].cameras[0].rect;
+        Assert.Equal(400f / 1280f, rect.width, 3);
+        Assert.Equal(300f / 800f, rect.height, 3);
+        Assert.Equal((640f - 400f) / 1280f, rect.x, 3);
+        ports[1].window.Open();
+        Assert.False(ports[0].window.IsOpened);
+        Assert.Same(ports[1], viewPorts.OpenedViewPort);
+
+        // A wheel notch moves the camera nearer its target; a right drag turns it.
+        UICamera.hoveredObject = null;
+        Input.SetAxis("Mouse ScrollWheel", 0.5f);
+        Step();
+        Assert.Equal(-5f, controller.transform.position.z, 3);
+        Input.mousePosition = new Vector3(100, 100, 0);
+        Input.SetMouseButton(1, true);
+        Step();
+        Input.mousePosition = new Vector3(150, 100, 0);
+        Step();
+        Assert.True(System.Math.Abs(controller.transform.position.x) > 0.5f);
+        Assert.True(observer.IsDragging);
+    }
+}
