@@ -136,4 +136,53 @@ public class KitsTests : MainSceneTest
         Assert.True(System.Math.Abs(controller.transform.position.x) > 0.5f);
         Assert.True(observer.IsDragging);
     }
+
+    [Fact]
+    public void SkinsTakeTheirLibrarysStyleAndColorsGoByKey()
+    {
+        StartMain();
+        UILabel heading = null;
+        UISprite panel = null, second = null;
+        ColorController color = null;
+        ColorBroadcastController broadcast = null;
+        Engine.LoadScene(() =>
+        {
+            GameObject libraries = Scenes.Go(UIRootObject, "Libraries");
+            TextLibrary texts = libraries.AddComponent<TextLibrary>();
+            UILabel titleStyle = Engine.MakePrefab(new GameObject("Title Style")).AddComponent<UILabel>();
+            titleStyle.color = Color.red;
+            titleStyle.effectStyle = UILabel.Effect.Outline;
+            texts.styleDataList.Add(new StyleRef { nameKey = "title", buttonPrefab = titleStyle.gameObject });
+            SpriteLibrary sprites = libraries.AddComponent<SpriteLibrary>();
+            UISprite panelStyle = Engine.MakePrefab(new GameObject("Panel Style")).AddComponent<UISprite>();
+            panelStyle.spriteName = "rounded";
+            sprites.styleDataList.Add(new StyleRef { nameKey = "panel", buttonPrefab = panelStyle.gameObject });
+
+            heading = Scenes.Label(UIRootObject, "Heading", "Hello");
+            heading.gameObject.AddComponent<TextSkin>().styleName = "title";
+            panel = Scenes.Sprite(UIRootObject, "Panel", "plain", 10, 10);
+            panel.gameObject.AddComponent<SpriteSkin>().styleName = "panel";
+            color = panel.gameObject.AddComponent<ColorController>();
+            second = Scenes.Sprite(UIRootObject, "Second", "plain", 10, 10);
+            broadcast = Scenes.Sprite(UIRootObject, "Leader", "plain", 10, 10).gameObject.AddComponent<ColorBroadcastController>();
+            broadcast.broadcastTargets.Add(second.gameObject.AddComponent<ColorController>());
+        });
+        ColorLibrary.Instance.colorSkins.Add(new ColorLibrary.ColorSkin { key = "skin", hover = "button hover01" });
+
+        heading.GetComponent<TextSkin>().refeshNow = true;
+        panel.GetComponent<SpriteSkin>().refeshNow = true;
+        Step();
+        Assert.Equal(Color.red, heading.color);
+        Assert.Equal(UILabel.Effect.Outline, heading.effectStyle);
+        Assert.Equal("rounded", panel.spriteName);
+
+        color.SetColorKey("button press01");
+        Assert.Equal(Color.blue, panel.color);
+        color.SetSkinColor("skin", 2);
+        Assert.Equal(Color.cyan, panel.color);
+        color.SetColorKey("no such key");
+        Assert.Equal(Color.magenta, panel.color);
+        broadcast.SetColorKey("button selectL01");
+        Assert.Equal(Color.yellow, second.color);
+    }
 }
