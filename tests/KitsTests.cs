@@ -185,4 +185,39 @@ public class KitsTests : MainSceneTest
         broadcast.SetColorKey("button selectL01");
         Assert.Equal(Color.yellow, second.color);
     }
+
+    [Fact]
+    public void ObjectsReportToTheirObserverAndCamerasFollowTheMouse()
+    {
+        StartMain();
+        Object3D object3D = null;
+        Object3DObserver observer = null;
+        RotateCamera rotate = null;
+        MouseFollower follower = null;
+        Engine.LoadScene(() =>
+        {
+            Root3D root3D = Scenes.Add<Root3D>(UIRootObject, "Root3D");
+            root3D.bilboardWindowRoot = Scenes.Add<UI3DBilboardRoot>(root3D.gameObject, "Bilboards");
+            root3D.camera3DController = Scenes.Add<Camera3DController>(root3D.gameObject, "3D Camera Controller");
+            observer = Scenes.Add<Object3DObserver>(root3D.gameObject, "Observer");
+            object3D = Scenes.Add<Object3D>(root3D.gameObject, "Robot");
+            object3D.observer = observer;
+            rotate = Scenes.Add<RotateCamera>(root3D.gameObject, "Rotating Camera");
+            follower = Scenes.Add<MouseFollower>(root3D.gameObject, "Follower");
+        });
+
+        object3D.SendMessage("OnPress", true);
+        Assert.Same(object3D.gameObject, observer.FocusedObject);
+        object3D.SendMessage("OnPress", false);
+        Assert.Null(observer.FocusedObject);
+
+        Input.mousePosition = new Vector3(640, 400, 0);
+        Input.SetMouseButton(1, true);
+        Step();
+        Input.mousePosition = new Vector3(640, 500, 0);
+        Step();
+        Assert.NotEqual(Quaternion.identity, rotate.transform.rotation);
+        Assert.Equal(Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.forward).y, follower.transform.position.y, 4);
+        Input.SetMouseButton(1, false);
+    }
 }

@@ -145,6 +145,17 @@ public class StartTests : MainSceneTest
     }
 
     [Fact]
+    public void ALanguageChangeReloadsTheControllerData()
+    {
+        StartMain();
+        Assert.Equal("CM-150", HWProperty.cm_2_0_list[0].product);
+
+        Localization.Instance.ChangeLanguage("Korean");
+
+        Assert.Equal("CM-150 컨트롤러", HWProperty.cm_2_0_list[0].product);
+    }
+
+    [Fact]
     public void LogShowsNoticesAndErrorsWithTheirSound()
     {
         StartMain();
