@@ -6,8 +6,7 @@ using UnityEngine;
 public static partial class Scenes
 {
     /// <summary>
-    /// The windows every GUIMainBase program reaches: dim, progress, confirm, message, prompt and
-    /// the logger, under a window root.
+    /// The pool, the windows and the focus highlight of a GUIMainBase example program.
     /// </summary>
     static GameObject GUIMainWindows<T>(GameObject root, T main, string applicationName) where T : GUIMainBase
     {
@@ -18,30 +17,9 @@ public static partial class Scenes
 
         GameObject windows = Go(root, "Windows");
         windows.AddComponent<WindowRoot>();
-        main.dimWindow = Window<Window>(windows, "Dim", null, 10, 10, false, true);
-        UIProgressWindow progress = Window<UIProgressWindow>(windows, "Progress", "Progress", 300, 120, false, true);
-        progress.contentLabel = Label(progress.gameObject, "Content", string.Empty);
-        progress.spinner = Sprite(progress.gameObject, "Spinner", "spinner", 40, 40, 0, -20).gameObject;
-        progress.spinner2 = Sprite(progress.gameObject, "Spinner 2", "spinner", 20, 20, 0, -20).gameObject;
-        main.progressWindow = progress;
-        main.confirmWindow = ConfirmWindow(windows, "Confirm", "Confirm", true);
-        main.messageWindow = ConfirmWindow(windows, "Message", "Message", false);
-        UIPromptWindow prompt = Window<UIPromptWindow>(windows, "Prompt", "Prompt", 400, 200, true, true);
-        prompt.textViewer = TextViewer(prompt.gameObject, "Text", 360, 60, 0, 40);
-        main.promptWindow = prompt;
-
-        Window logWindow = Window<Window>(windows, "Log", null, 1280, 100);
-        logWindow.transform.localPosition = new Vector3(0, -350, 0);
-        Serialize(logWindow, "_isOpened", true);
-        UILogger3 logger = Add<UILogger3>(logWindow.gameObject, "Logger");
-        logger.list = List<UIList3>(logger.gameObject, "List", logWindow, 1200, 90, Row<UIListItem3>("Log Row", 1200, 30, 3));
-        logger.list.useKeyFocus = false;
-        main.logger = logger;
-
+        SharedWindows(windows, main);
         Resolution(root, main.gameObject, root.transform.Find("Camera").GetComponent<Camera>());
         root.transform.Find("Camera").gameObject.AddComponent<ItemsRootFocuser>().effectWindow = Window<Window>(windows, "Focus", null, 10, 10);
-        foreach (Window w in new[] { main.dimWindow, progress, main.confirmWindow, main.messageWindow, prompt })
-            Closed(w);
         return windows;
     }
 

@@ -175,34 +175,13 @@ public static partial class Scenes
         Button(homeObject, "Controller", "Controller", home, controller.Open, -430, 180);
 
         // Shared dialogs
-        editor.dimWindow = Window<Window>(windows, "Dim", null, 10, 10, false, true);
-        UIProgressWindow progress = Window<UIProgressWindow>(windows, "Progress", "Progress", 300, 120, false, true);
-        progress.contentLabel = Label(progress.gameObject, "Content", string.Empty);
-        progress.spinner = Sprite(progress.gameObject, "Spinner", "spinner", 40, 40, 0, -20).gameObject;
-        progress.spinner2 = Sprite(progress.gameObject, "Spinner 2", "spinner", 20, 20, 0, -20).gameObject;
-        editor.progressWindow = progress;
-        editor.confirmWindow = ConfirmWindow(windows, "Confirm", "Confirm", true);
-        editor.messageWindow = ConfirmWindow(windows, "Message", "Message", false);
-
-        UIPromptWindow prompt = Window<UIPromptWindow>(windows, "Prompt", "Prompt", 400, 200, true, true);
-        prompt.textViewer = TextViewer(prompt.gameObject, "Text", 360, 60, 0, 40);
-        prompt.textEditor = Add<UITextEditor>(prompt.gameObject, "Editor", 0, -20);
-        prompt.textEditor.background = Sprite(prompt.textEditor.gameObject, "Background", "text", 360, 30);
-        editor.promptWindow = prompt;
+        Window logWindow = SharedWindows(windows, editor);
 
         UIContextMenuWindow menu = Window<UIContextMenuWindow>(windows, "Context Menu", null, 200, 100);
         menu.menuList = List<UIList3>(menu.gameObject, "List", menu, 194, 90, Row<UIListItem3>("Menu Row", 194, 30, 2));
         menu.linePrefab = Engine.MakePrefab(Sprite(null, "Line", "line", 10, 3).gameObject).GetComponent<UISprite>();
         menu.lineRoot = Go(menu.gameObject, "Lines").transform;
         editor.contextMenuWindow = menu;
-
-        // The log at the bottom
-        Window logWindow = Window<Window>(windows, "Log", null, 1280, 100);
-        logWindow.transform.localPosition = new Vector3(0, -350, 0);
-        UILogger3 logger = Add<UILogger3>(logWindow.gameObject, "Logger");
-        logger.list = List<UIList3>(logger.gameObject, "List", logWindow, 1200, 90, Row<UIListItem3>("Log Row", 1200, 30, 3));
-        logger.list.useKeyFocus = false;
-        editor.logger = logger;
 
         Window focus = Window<Window>(windows, "Focus", null, 10, 10);
         camera.gameObject.AddComponent<ItemsRootFocuser>().effectWindow = focus;
@@ -211,9 +190,8 @@ public static partial class Scenes
 
         // Saved closed but for the top frame and the log; the tabs open the home page.
         Serialize(top, "_isOpened", true);
-        Serialize(logWindow, "_isOpened", true);
         foreach (Window w in new Window[] { home, workspace, controller, connection, ports, exampleList, helpBlock, helpController,
-            recent, settings, editor.dimWindow, progress, editor.confirmWindow, editor.messageWindow, prompt, menu, focus })
+            recent, settings, menu, focus })
             Closed(w);
         home.openWithWindows = new Window[] { connection };
     }

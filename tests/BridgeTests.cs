@@ -24,9 +24,7 @@ public class BridgeTests : MainSceneTest
         _controller = new ControllerStandIn(tempDir, "COM7", options);
         PlayerPrefs.SetString("selected_port_name", "COM7");
         StartMain();
-        int row = System.Array.IndexOf(Editor.homeWindow.controllerWindow.controllerList.GetColumns<string>(0), platform);
-        Type("click UI Root/Windows/Controller/List/Items/List Row[" + row + "]");
-        Type("click UI Root/Windows/Controller/OK");
+        PickController(platform);
         Type("click UI Root/Windows/Connection/Connect");
         Assert.True(StepUntil(() => ScratchHttp.isConnected() && Get("poll") != null));
     }

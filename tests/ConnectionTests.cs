@@ -15,9 +15,7 @@ public class ConnectionTests : MainSceneTest
         Directory.SetCurrentDirectory(tempDir);
         _controller = new ControllerStandIn(tempDir);
         StartMain();
-        int row = System.Array.IndexOf(Editor.homeWindow.controllerWindow.controllerList.GetColumns<string>(0), platform);
-        Type("click UI Root/Windows/Controller/List/Items/List Row[" + row + "]");
-        Type("click UI Root/Windows/Controller/OK");
+        PickController(platform);
     }
 
     [Fact]

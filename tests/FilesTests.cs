@@ -14,9 +14,7 @@ public class FilesTests : MainSceneTest
     void StartWithController(string platform)
     {
         StartMain();
-        int row = System.Array.IndexOf(Editor.homeWindow.controllerWindow.controllerList.GetColumns<string>(0), platform);
-        Type("click UI Root/Windows/Controller/List/Items/List Row[" + row + "]");
-        Type("click UI Root/Windows/Controller/OK");
+        PickController(platform);
     }
 
     bool EditorStartedOn(string path)

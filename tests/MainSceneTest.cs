@@ -21,6 +21,14 @@ public abstract class MainSceneTest : SceneTest
         Step(10);
     }
 
+    /// <summary>Picks the controller in the controller window and confirms it.</summary>
+    protected static void PickController(string platform)
+    {
+        int row = System.Array.IndexOf(Editor.homeWindow.controllerWindow.controllerList.GetColumns<string>(0), platform);
+        Type("click UI Root/Windows/Controller/List/Items/List Row[" + row + "]");
+        Type("click UI Root/Windows/Controller/OK");
+    }
+
     protected static T Find<T>(string path) where T : Component
     {
         GameObject go = GameObject.Find(path);

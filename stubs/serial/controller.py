@@ -8,7 +8,7 @@ storing them. Each read and write is logged, one line each; stray bytes are skip
 
     controller.py --dir DIR [--name COM7] [--log FILE] [--model 380] [--set ADDRESS=VALUE:LENGTH ...]
 """
-import argparse, os, select, sys, time, tty
+import argparse, os, select, signal, sys, time, tty
 
 ID = 200
 HEADER = b'\xff\xff\xfd\x00'
@@ -137,6 +137,7 @@ def main():
         os.remove(link)
     os.symlink(os.ttyname(slave), link)
     controller.note('listening on %s as %s' % (os.ttyname(slave), args.name))
+    signal.signal(signal.SIGTERM, lambda *_: sys.exit(0))
     try:
         while True:
             ready, _, _ = select.select([master], [], [], 1.0)
