@@ -239,6 +239,29 @@ public class LibraryPartsTests : MainSceneTest
         Assert.True(ran);
         Assert.False(Editor.contextMenuWindow.IsOpened);
 
+        // The value window takes a number and closes once it is entered.
+        UIValueInputWindow valueWindow = null;
+        Engine.LoadScene(() =>
+        {
+            valueWindow = Scenes.Window<UIValueInputWindow>(Windows, "Value Input", "Count", 300, 150);
+            valueWindow.numericInput = Scenes.Button<UINumericInput>(valueWindow.gameObject, "Input", string.Empty, valueWindow, 100, 30);
+            valueWindow.numericInput.panel = valueWindow.numericInput.gameObject.AddComponent<UIPanel>();
+            valueWindow.numericInput.root = Scenes.Go(valueWindow.numericInput.gameObject, "Root").transform;
+            valueWindow.numericInput.label.transform.parent = valueWindow.numericInput.root;
+            Scenes.Closed(valueWindow);
+        });
+        int entered = 0;
+        valueWindow.numericInput.onSubmit = text => entered = valueWindow.Value;
+        valueWindow.Initialize(5);
+        valueWindow.Open();
+        Step();
+        Type("key 4");
+        Type("key 2");
+        Type("key Return");
+        Step(2);
+        Assert.Equal(42, entered);
+        Assert.False(valueWindow.IsOpened);
+
         bool ok = false;
         Editor.promptWindow.textViewer.Text = "Name?";
         Editor.promptWindow.onOK = () => ok = true;

@@ -128,6 +128,10 @@ public class UpdatesKeysTests : MainSceneTest
         Type("key DownArrow");
         Assert.Equal("COM8", ports.PickedItem.GetData<string>(1));
         Type("key UpArrow");
+        Assert.Equal("COM7", ports.PickedItem.GetData<string>(1));
+        Type("key PageDown");
+        Assert.Equal("COM8", ports.PickedItem.GetData<string>(1));
+        Type("key PageUp");
         Type("key Return");
         Assert.False(Editor.portWindow.IsOpened);
         Assert.Equal("COM7", ConnectionWindow.SelectedPortName);
@@ -142,6 +146,19 @@ public class UpdatesKeysTests : MainSceneTest
         Editor.confirmWindow.Open();
         Type("key Return");
         Assert.True(ok);
+    }
+
+    [Fact]
+    public void TabMovesTheKeyFocusToAnotherControl()
+    {
+        StartWithPorts();
+        Type("click UI Root/Windows/Home/Recent");
+        ItemsRootFocuser.keyFocused.Current = Editor.portWindow.portList;
+
+        Type("key Tab");
+
+        Assert.NotSame(Editor.portWindow.portList, GUIMainBase.FindCurrentKeyFocus());
+        Assert.NotNull(GUIMainBase.FindCurrentKeyFocus());
     }
 
     [Fact]
