@@ -17,8 +17,13 @@ public class KitsTests : MainSceneTest
         Step(2);
         XSizeRatio ratio = null;
         UISprite sprite = null;
+        UITable table = null;
         Engine.LoadScene(() =>
         {
+            table = Scenes.Add<OnChangeResolutionTableReposite>(UIRootObject, "Table").GetComponent<UITable>();
+            table.columns = 1;
+            Scenes.Sprite(table.gameObject, "First", "cell", 100, 40);
+            Scenes.Sprite(table.gameObject, "Second", "cell", 100, 40);
             ratio = Scenes.Add<XSizeRatio>(UIRootObject, "Ratio");
             ratio.transform.localScale = new Vector3(1, 10, 1);
             Scenes.Serialize(ratio, "_ratio", 2f);
@@ -32,9 +37,12 @@ public class KitsTests : MainSceneTest
         Assert.Equal(new Vector3(640, 200, 1), sprite.transform.localScale);
 
         ratio.transform.localScale = new Vector3(1, 30, 1);
+        table.transform.GetChild(1).localPosition = Vector3.zero;
         UnityEngine.Screen.SetResolution(1000, 400, false);
         Step(3);
 
+        // The table lays its cells out again, one under the other.
+        Assert.Equal(-40f, table.transform.GetChild(1).localPosition.y, 3);
         // The UI root keeps 800 units of height, so the screen is 2000 by 800 units.
         Assert.Equal(new Vector3(60, 30, 1), ratio.transform.localScale);
         Assert.Equal(new Vector3(1000, 200, 1), sprite.transform.localScale);

@@ -228,7 +228,7 @@ public class UITable : MonoBehaviour
         int col = 0;
         foreach (Transform t in transform.Children().Where(c => !hideInactive || c.gameObject.activeSelf).OrderBy(c => sorted ? c.name : string.Empty).ToList())
         {
-            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t);
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform, t);
             t.localPosition = new Vector3(x + padding.x, y - padding.y, t.localPosition.z);
             rowHeight = Math.Max(rowHeight, b.size.y + padding.y * 2);
             x += b.size.x + padding.x * 2;
