@@ -19,4 +19,9 @@ python3 "$here/stubs/serial/controller.py" --dir "$PWD" --name COM7 --log "$PWD/
 controller=$!
 trap 'kill $controller 2>/dev/null || true' EXIT
 sleep 0.5
-LD_PRELOAD="$here/bin/ptyshim.so" xvfb-run -a mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"
+# On a display of its own (xvfb-run), unless one is given: the file dialogs show there.
+if [ -n "${DISPLAY:-}" ]; then
+  LD_PRELOAD="$here/bin/ptyshim.so" mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"
+else
+  LD_PRELOAD="$here/bin/ptyshim.so" xvfb-run -a mono "$here/bin/Debug/net48/TaskEditor.exe" "$@"
+fi
