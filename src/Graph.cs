@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// A line graph of samples: sample i is drawn at x = i * xStep, y = value * yStep. Samples taken
 /// out at the front and added at the back slide the line along x; isRedraw rebuilds the line from
-/// the samples.
+/// the samples. The line renderer draws the points.
 /// </summary>
+[RequireComponent(typeof(LineRenderer))]
 public class Graph : MonoBehaviour
 {
     public float lineWidth = 0.1f;
@@ -38,6 +39,7 @@ public class Graph : MonoBehaviour
         float x = _points.Count == 0 ? 0f : _points[_points.Count - 1].x + xStep;
         _data.Add(value);
         _points.Add(new Vector3(x, value * yStep, 0f));
+        _DrawLine();
     }
 
     /// <summary>
@@ -51,6 +53,17 @@ public class Graph : MonoBehaviour
         _data.RemoveAt(index);
         if (index < _points.Count)
             _points.RemoveAt(index);
+        _DrawLine();
+    }
+
+    void _DrawLine()
+    {
+        LineRenderer line = GetComponent<LineRenderer>();
+        line.useWorldSpace = false;
+        line.SetWidth(lineWidth, lineWidth);
+        line.SetVertexCount(_points.Count);
+        for (int i = 0; i < _points.Count; i++)
+            line.SetPosition(i, _points[i]);
     }
 
     void Update()
@@ -62,5 +75,6 @@ public class Graph : MonoBehaviour
         _points.Clear();
         for (int i = 0; i < _data.Count; i++)
             _points.Add(new Vector3(i * xStep, _data[i] * yStep, 0f));
+        _DrawLine();
     }
 }

@@ -60,6 +60,7 @@ public class ExampleTests : SceneTest
         Assert.Equal(graph.xStep, graph.Points[1].x - graph.Points[0].x);
         Assert.Equal(graph.Data[graph.Data.Count - 1] * graph.yStep, graph.Points[graph.Points.Count - 1].y);
         Assert.NotEqual(lastValue, graph.Data[graph.Data.Count - 1]);
+        Assert.Contains(string.Format("UI Root/GraphSample/Graph 0  line:100 points ({0:F1}, ", graph.Points[0].x), Screen.Describe());
     }
 
     [Fact]

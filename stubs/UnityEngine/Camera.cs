@@ -170,3 +170,26 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A line through points; the screen shows how many and where it starts and ends.</summary>
+    public class LineRenderer : Renderer, IRendered
+    {
+        Vector3[] points = new Vector3[0];
+        public bool useWorldSpace = true;
+        public float startWidth { get; private set; }
+        public void SetVertexCount(int count) { System.Array.Resize(ref points, count); }
+        public void SetPosition(int index, Vector3 position) { points[index] = position; }
+        public void SetWidth(float start, float end) { startWidth = start; }
+        string IRendered.Shown
+        {
+            get
+            {
+                if (points.Length == 0) return null;
+                Vector3 first = points[0], last = points[points.Length - 1];
+                return string.Format("line:{0} points ({1:F1}, {2:F1})..({3:F1}, {4:F1})", points.Length, first.x, first.y, last.x, last.y);
+            }
+        }
+    }
+}
