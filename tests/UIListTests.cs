@@ -66,6 +66,23 @@ public class UIListTests : MainSceneTest
     }
 
     [Fact]
+    public void TheRightButtonPicksWithTheSecondStateOrKeepsTheMultiplePick()
+    {
+        UIList3 list = OpenControllerList();
+        GameObject Row(int i) { return GameObject.Find(Rows + "[" + i + "]"); }
+
+        list.useDualPicker = true;
+        Engine.Click(Row(1), false, 1);
+        Assert.Equal(SelectedState.Selected2, list.items[1].SelectedState);
+
+        list.useDualPicker = false;
+        list.useMultiPicker = true;
+        list.Pick(0, 1, SelectedState.Selected1);
+        Engine.Click(Row(0), false, 1);
+        Assert.Equal(new[] { "CM-150", "CAR_CONT" }, PickedNames(list));
+    }
+
+    [Fact]
     public void ADoubleClickRaisesOnDoublePick()
     {
         UIList3 list = OpenControllerList();
