@@ -14,12 +14,11 @@ public class UIWidget : MonoBehaviour, IRendered
     [SerializeField] protected int mDepth;
     Transform mTrans;
     GameObject mGo;
-    bool changed = true;
 
-    public Color color { get { return mColor; } set { if (mColor != value) { mColor = value; changed = true; } } }
+    public Color color { get { return mColor; } set { mColor = value; } }
     public float alpha { get { return mColor.a; } set { Color c = mColor; c.a = value; color = c; } }
-    public Pivot pivot { get { return mPivot; } set { if (mPivot != value) { mPivot = value; changed = true; } } }
-    public int depth { get { return mDepth; } set { if (mDepth != value) { mDepth = value; changed = true; } } }
+    public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
+    public int depth { get { return mDepth; } set { mDepth = value; } }
     public Transform cachedTransform { get { return mTrans ?? (mTrans = transform); } }
     public GameObject cachedGameObject { get { return mGo ?? (mGo = gameObject); } }
     public virtual Material material { get; set; }
@@ -44,13 +43,12 @@ public class UIWidget : MonoBehaviour, IRendered
         }
     }
 
-    public virtual void MarkAsChanged() { changed = true; }
+    public virtual void MarkAsChanged() { }
     public virtual void MakePixelPerfect()
     {
         Vector3 p = cachedTransform.localPosition;
         cachedTransform.localPosition = new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), p.z);
     }
-    public bool UpdateGeometry() { bool was = changed; changed = false; return was; }
 
     /// <summary>A widget scaled to nothing or fully transparent is not drawn.</summary>
     string IRendered.Shown

@@ -52,7 +52,6 @@ namespace UnityEngine
             }
             set { data = value; }
         }
-        public static string persistentDataPath { get { return Path.GetDirectoryName(PlayerPrefs.FilePath); } }
 
         /// <summary>The language of the system, from the culture the process runs in.</summary>
         public static SystemLanguage systemLanguage

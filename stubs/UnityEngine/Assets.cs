@@ -81,12 +81,6 @@ namespace UnityEngine
         public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-    }
-
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
@@ -123,7 +117,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public delegate void FontTextureRebuildCallback();
-        public static event Action<Font> textureRebuilt;
         public FontTextureRebuildCallback textureRebuildCallback;
         public Material material { get; set; }
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
@@ -133,7 +126,6 @@ namespace UnityEngine
             info.vert = new Rect(0, 0, info.width, -size);
             return true;
         }
-        internal static void RaiseRebuilt(Font f) { if (textureRebuilt != null) textureRebuilt(f); }
     }
 
     public class AudioClip : Object
@@ -229,7 +221,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Reads file:// URLs; other addresses fail.</summary>

@@ -17,7 +17,6 @@ namespace UnityEngine
         public int cullingMask = -1;
         public Color backgroundColor = Color.black;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
         public Rect rect = new Rect(0, 0, 1, 1);
 
         public static Camera main

@@ -75,7 +75,7 @@ namespace UnityEngine
 
     public static class GUI
     {
-        static string nextName, focused;
+        static string focused;
         public static GUISkin skin = new GUISkin();
         public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
         public static bool enabled = true, changed;
@@ -90,10 +90,9 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextArea(Rect position, string text) { return text; }
-        public static void SetNextControlName(string name) { nextName = name; }
+        public static void SetNextControlName(string name) { }
         public static string GetNameOfFocusedControl() { return focused ?? string.Empty; }
         public static void FocusControl(string name) { focused = name; GUIUtility.keyboardControl = name == null ? 0 : name.GetHashCode() & 0x7fffffff; }
-        internal static void TakeControlName() { nextName = null; }
     }
 
     public static class GUILayout
@@ -109,10 +108,10 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static string TextArea(string text, params GUILayoutOption[] options) { GUI.TakeControlName(); return text; }
-        public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { GUI.TakeControlName(); return text; }
-        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.TakeControlName(); return text; }
-        public static string TextArea(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { GUI.TakeControlName(); return text; }
+        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
     }

@@ -60,13 +60,6 @@ namespace UnityEngine
         public bool alt { get { return (modifiers & EventModifiers.Alt) != 0; } }
         public bool command { get { return (modifiers & EventModifiers.Command) != 0; } }
         public void Use() { if (type != EventType.Used) { originalType = type; type = EventType.Used; } }
-        public static Event KeyboardEvent(string key)
-        {
-            Event e = new Event { type = EventType.KeyDown };
-            KeyCode code; EventModifiers mods; char ch;
-            if (Input.Parse(key, out code, out mods, out ch)) { e.keyCode = code; e.modifiers = mods; e.character = ch; }
-            return e;
-        }
     }
 
     public static class Input

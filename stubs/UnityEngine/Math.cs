@@ -364,7 +364,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int v) { LayerMask m = new LayerMask(); m.mask = v; return m; }
         public static int NameToLayer(string name) { return name == "Default" ? 0 : -1; }
-        public static string LayerToName(int layer) { return layer == 0 ? "Default" : string.Empty; }
     }
 
     public static class Mathf

@@ -27,7 +27,6 @@ namespace UnityEngine
             object result = Engine.Call(this, methodName, value);
             return result is IEnumerator ? StartCoroutine((IEnumerator)result) : null;
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.Holds(routine)) c.Stop(); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
@@ -44,7 +43,6 @@ namespace UnityEngine
                 if (repeatRate >= 0f) yield return new WaitForSeconds(repeatRate);
             } while (repeatRate >= 0f);
         }
-        public void CancelInvoke() { StopAllCoroutines(); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -58,7 +56,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool isDestroyed;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }
         public override int GetHashCode() { return instanceId; }
@@ -78,9 +77,6 @@ namespace UnityEngine
             return copy;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
