@@ -133,11 +133,7 @@ public abstract class UIItemsRootControl : UIItemsRootBase
         return items.Find(item => item.ItemID == itemID);
     }
 
-    public virtual UIItemBase FindItemByDirectionPosition(float directionPostion)
-    {
-        int index = Mathf.FloorToInt((directionPostion + _ItemGapsize * 0.5f) / _ItemGapsize);
-        return (index < 0 || index >= ItemCount) ? null : items[index];
-    }
+    public abstract UIItemBase FindItemByDirectionPosition(float directionPostion);
     #endregion
 
     #region Unity Methods
