@@ -128,7 +128,6 @@ public static partial class Scenes
         connection.portListButton = Button<UICommonButton>(connection.gameObject, "Port", "-", connection, 120, 30, -70, 0);
         connection.connectionButton = Toggle(connection.gameObject, "Connect", "Connect", connection, 70, 0);
         home.connectionWindow = connection;
-        home.openWithWindows = new Window[] { connection };
 
         PortListWindow ports = Window<PortListWindow>(windows, "Ports", "Serial ports", 500, 360, true, true);
         ports.searchPort = Button<UICommonButton>(ports.gameObject, "Search", "Search", ports, 100, 30, 0, 130);
@@ -188,12 +187,13 @@ public static partial class Scenes
 
         Shortcuts(main, editor, home);
 
-        // Saved closed but for the top frame and the log; the tabs open the home page.
+        // Saved closed but for the top frame, the connection window and the log; the tabs open the
+        // home page. The connection window is not reopened with it: its Open re-applies the toggle.
         Serialize(top, "_isOpened", true);
-        foreach (Window w in new Window[] { home, workspace, controller, connection, ports, exampleList, helpBlock, helpController,
+        Serialize(connection, "_isOpened", true);
+        foreach (Window w in new Window[] { home, workspace, controller, ports, exampleList, helpBlock, helpController,
             recent, settings, menu, focus })
             Closed(w);
-        home.openWithWindows = new Window[] { connection };
     }
 
     static UIConfirmWindow ConfirmWindow(GameObject windows, string name, string title, bool cancel)

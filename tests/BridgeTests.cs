@@ -30,7 +30,7 @@ public class BridgeTests : MainSceneTest
     }
 
     /// <summary>A GET as the block editor sends it; the answer, or null with no server.</summary>
-    static string Get(string path)
+    internal static string Get(string path)
     {
         try
         {

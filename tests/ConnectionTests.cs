@@ -66,6 +66,24 @@ public class ConnectionTests : MainSceneTest
     }
 
     [Fact]
+    public void TheLinkStaysUpOverTabChanges()
+    {
+        PlayerPrefs.SetString("selected_port_name", "COM7");
+        StartWithController();
+        Assert.Contains("UI Root/Windows/Connection/Connect", Screen);
+        Type("click UI Root/Windows/Connection/Connect");
+        Assert.True(StepUntil(() => ScratchHttp.isConnected() && !Editor.progressWindow.IsOpened));
+
+        Type("click UI Root/Windows/Top/Tabs/Workspace");
+        Type("click UI Root/Windows/Top/Tabs/Home");
+
+        int polls = _controller.Log.Split('\n').Count(l => l == "read address=0 length=1");
+        Assert.True(StepUntil(() => _controller.Log.Split('\n').Count(l => l == "read address=0 length=1") >= polls + 2));
+        Assert.DoesNotContain("UI Root/Windows/Progress/", Screen);
+        Assert.NotNull(BridgeTests.Get("poll"));
+    }
+
+    [Fact]
     public void ALostControllerDropsTheLink()
     {
         PlayerPrefs.SetString("selected_port_name", "COM7");
