@@ -78,16 +78,16 @@ public class AutoDisableManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The x test and y test are joined by OR: a point inside either band counts as contained.
+    /// A point counts as contained when both its x and its y lie inside the box.
     /// </summary>
     bool _IsContains(Vector3 position)
     {
         bool greater = position.x < topLeft.position.x || position.x > bottomRight.position.x;
-        if (!greater) return true;
+        if (greater) return false;
 
         bool less = position.y > topLeft.position.y || position.y < bottomRight.position.y;
-        if (!less) return true;
+        if (less) return false;
         
-        return false;
+        return true;
     }
 }

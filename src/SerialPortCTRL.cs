@@ -326,10 +326,7 @@ public static class SerialPortCTRL
         {
             byte[] b = { data };
 
-            // The byte[] overload already catches its own failures, so this always returns true.
-            Write(b, postDelay);
-
-            return true;
+            return Write(b, postDelay);
         }
         catch (Exception e)
         {
@@ -350,14 +347,13 @@ public static class SerialPortCTRL
     }
 
     /// <summary>
-    /// Always returns true, because Write(byte) catches everything itself.
+    /// Writes one zero byte; false when the write fails.
     /// </summary>
     public static bool CheckAlive()
     {
         try
         {
-            Write((byte)0);
-            return true;
+            return Write((byte)0);
         }
         catch (System.Exception e)
         {

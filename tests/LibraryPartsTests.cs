@@ -271,36 +271,56 @@ public class LibraryPartsTests : MainSceneTest
         Assert.False(Editor.promptWindow.IsOpened);
     }
 
+    CommunicationWindow StartCommunication()
+    {
+        StartMain();
+        CommunicationWindow communication = null;
+        Engine.LoadScene(() =>
+        {
+            communication = Scenes.Window<CommunicationWindow>(Windows, "Communication", null, 400, 60);
+            communication.portListWindow = Editor.portWindow;
+            communication.portListButton = Scenes.Button<UICommonButton>(communication.gameObject, "Port", "-", communication, 120, 30);
+            communication.monitorButton = Scenes.Toggle(communication.gameObject, "Monitor", "Monitor", communication);
+            communication.connectionStatusLabel = Scenes.Label(communication.gameObject, "State", string.Empty);
+            Scenes.Serialize(communication, "_isOpened", true);
+        });
+        communication.OnRegisterEvent();
+        Type("click UI Root/Windows/Communication/Port");
+        Type("click UI Root/Windows/Ports/OK");
+        Assert.Equal("COM7", CommunicationWindow.SelectedPortName);
+
+        Type("click UI Root/Windows/Communication/Monitor");
+        Assert.True(StepUntil(() => communication.connectionStatusLabel.text == "Playing"));
+        Assert.True(SerialPortCTRL.IsOpen);
+        return communication;
+    }
+
     [Fact]
     public void CommunicationWindowMonitorsThePort()
     {
         Directory.SetCurrentDirectory(tempDir);
         using (ControllerStandIn controller = new ControllerStandIn(tempDir))
         {
-            StartMain();
-            CommunicationWindow communication = null;
-            Engine.LoadScene(() =>
-            {
-                communication = Scenes.Window<CommunicationWindow>(Windows, "Communication", null, 400, 60);
-                communication.portListWindow = Editor.portWindow;
-                communication.portListButton = Scenes.Button<UICommonButton>(communication.gameObject, "Port", "-", communication, 120, 30);
-                communication.monitorButton = Scenes.Toggle(communication.gameObject, "Monitor", "Monitor", communication);
-                communication.connectionStatusLabel = Scenes.Label(communication.gameObject, "State", string.Empty);
-                Scenes.Serialize(communication, "_isOpened", true);
-            });
-            communication.OnRegisterEvent();
-            Type("click UI Root/Windows/Communication/Port");
-            Type("click UI Root/Windows/Ports/OK");
-            Assert.Equal("COM7", CommunicationWindow.SelectedPortName);
-
-            Type("click UI Root/Windows/Communication/Monitor");
-            Assert.True(StepUntil(() => communication.connectionStatusLabel.text == "Playing"));
-            Assert.True(SerialPortCTRL.IsOpen);
+            CommunicationWindow communication = StartCommunication();
 
             Type("click UI Root/Windows/Communication/Monitor");
             Assert.True(StepUntil(() => communication.connectionStatusLabel.text == "Disconnected"));
             Assert.False(SerialPortCTRL.IsOpen);
         }
+    }
+
+    [Fact]
+    public void CommunicationWindowMarksALossAndReconnects()
+    {
+        Directory.SetCurrentDirectory(tempDir);
+        CommunicationWindow communication;
+        using (new ControllerStandIn(tempDir))
+            communication = StartCommunication();
+
+        Assert.True(StepUntil(() => Logged.Contains("[Log] Loss") && !SerialPortCTRL.IsOpen, 20));
+
+        using (new ControllerStandIn(tempDir))
+            Assert.True(StepUntil(() => communication.connectionStatusLabel.text == "Playing" && SerialPortCTRL.IsOpen, 20));
     }
 
     public override void Dispose()

@@ -98,20 +98,24 @@ public class SmallPartsTests : MainSceneTest
         Engine.LoadScene(() =>
         {
             manager = Scenes.Add<AutoDisableManager>(UIRootObject, "Cells");
-            manager.topLeft = Scenes.Go(UIRootObject, "Box Top Left", -100, 100).transform;
-            manager.bottomRight = Scenes.Go(UIRootObject, "Box Bottom Right", 100, -100).transform;
-            for (int i = 0; i < 6; i++)
-                Scenes.Go(manager.gameObject, "Cell " + i, i * 60 - 150, i * 60 - 150);
+            manager.topLeft = Scenes.Go(UIRootObject, "Box Top Left", -120, 120).transform;
+            manager.bottomRight = Scenes.Go(UIRootObject, "Box Bottom Right", 120, -120).transform;
+            int[,] cells = { { 0, 0 }, { 50, -50 }, { -60, 60 }, { 300, 300 }, { -300, -250 }, { 300, 0 }, { 0, -300 } };
+            for (int i = 0; i < 7; i++)
+                Scenes.Go(manager.gameObject, "Cell " + i, cells[i, 0], cells[i, 1]);
         });
+        System.Func<bool[]> active = () => Enumerable.Range(0, 7).Select(i => manager.transform.GetChild(i).gameObject.activeSelf).ToArray();
 
         Step(2);
+        Assert.Equal(new[] { true, true, true, false, false, false, false }, active());
 
-        Assert.Equal(new[] { false, true, true, true, true, false },
-            Enumerable.Range(0, 6).Select(i => manager.transform.GetChild(i).gameObject.activeSelf));
-        manager.transform.localPosition = new Vector3(60, 60, 0);
+        manager.transform.localPosition = new Vector3(-300, 0, 0);
         Step(2);
-        Assert.False(manager.transform.GetChild(4).gameObject.activeSelf);
-        Assert.True(manager.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(new[] { false, false, false, false, false, true, false }, active());
+
+        manager.transform.localPosition = Vector3.zero;
+        Step(2);
+        Assert.Equal(new[] { true, true, true, false, false, false, false }, active());
     }
 
     [Fact]
