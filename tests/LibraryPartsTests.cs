@@ -262,13 +262,25 @@ public class LibraryPartsTests : MainSceneTest
         Assert.Equal(42, entered);
         Assert.False(valueWindow.IsOpened);
 
-        bool ok = false;
-        Editor.promptWindow.textViewer.Text = "Name?";
-        Editor.promptWindow.onOK = () => ok = true;
-        Editor.promptWindow.Open();
+        // The prompt's editor takes the typed keys; OK hands on the text, Cancel calls onCancel.
+        UIPromptWindow prompt = Editor.promptWindow;
+        string answer = null;
+        bool cancelled = false;
+        prompt.textViewer.Text = "Name?";
+        prompt.onOK = () => answer = prompt.textEditor.Text;
+        prompt.onCancel = () => cancelled = true;
+        prompt.Open();
+        prompt.textEditor.KeyFocus();
+        foreach (string key in new[] { "m", "y", "Space", "r", "o", "b", "o", "t", "x", "Backspace" })
+            Type("key " + key);
         Type("click UI Root/Windows/Prompt/OK");
-        Assert.True(ok);
-        Assert.False(Editor.promptWindow.IsOpened);
+        Assert.Equal("my robot", answer);
+        Assert.False(prompt.IsOpened);
+        prompt.Open();
+        Step();
+        Type("click UI Root/Windows/Prompt/Cancel");
+        Assert.True(cancelled);
+        Assert.DoesNotContain("[Exception]", Logged);
     }
 
     CommunicationWindow StartCommunication()

@@ -131,10 +131,11 @@ public class SmallPartsTests : MainSceneTest
             Scenes.Serialize(resources, "_rootPath", Path.Combine(Application.dataPath, "R+Scratch/Textures"));
             Scenes.Serialize(resources, "_texturePathes", new System.Collections.Generic.List<ResourceManager.ResourcePath>
             {
-                new ResourceManager.ResourcePath { key = "controller", path = "CM-150 detail.png" },
+                new ResourceManager.ResourcePath { key = "controller", path = "CM-150.png" },
             });
             picture = Scenes.Add<UIPictureSprite>(UIRootObject, "Picture");
             Scenes.Serialize(picture, "_key", "controller");
+            Scenes.Serialize(picture, "_makedPixelPerfect", true);
             poller = Scenes.Add<UITexturePoller>(UIRootObject, "Poller");
             Scenes.Serialize(poller, "_textureControl", poller.gameObject.AddComponent<UITexture>());
             Window window = Scenes.Window<Window>(GameObject.Find("UI Root/Windows"), "Log 2", null, 300, 200);
@@ -146,7 +147,8 @@ public class SmallPartsTests : MainSceneTest
         });
 
         Step(5);
-        Assert.Equal(200, picture.GetComponent<UITexture>().mainTexture.width);
+        Assert.Equal(20, picture.GetComponent<UITexture>().mainTexture.width);
+        Assert.Equal(new Vector3(20, 20, 1), picture.transform.localScale);
         Texture2D texture = new Texture2D(4, 4) { name = "polled" };
         poller.SetTexture(texture);
         Assert.Contains("Poller  texture:polled", Screen);

@@ -92,6 +92,13 @@ public class UITexture : UIWidget
     public override Texture mainTexture { get { return mTexture; } set { mTexture = value; MarkAsChanged(); } }
     public Rect uvRect = new Rect(0, 0, 1, 1);
     internal override string Shown { get { return mTexture == null ? null : "texture:" + mTexture.name; } }
+
+    /// <summary>Scales the widget to its texture's width and height in pixels.</summary>
+    public override void MakePixelPerfect()
+    {
+        if (mTexture != null) cachedTransform.localScale = new Vector3(mTexture.width, mTexture.height, 1f);
+        base.MakePixelPerfect();
+    }
 }
 
 public class UILabel : UIWidget

@@ -1,5 +1,6 @@
 // Stand-in for the Unity 4 engine (UnityEngine): the immediate-mode GUI. Nothing is drawn; a
-// text area gives back its text, a button reports no press.
+// text area gives back its text, with the typed keys where it holds the keyboard focus; a button
+// reports no press.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -75,7 +76,8 @@ namespace UnityEngine
 
     public static class GUI
     {
-        static string focused;
+        static string nextName, focusName;
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         public static GUISkin skin = new GUISkin();
         public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
         public static bool enabled = true, changed;
@@ -90,9 +92,29 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextArea(Rect position, string text) { return text; }
-        public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() { return focused ?? string.Empty; }
-        public static void FocusControl(string name) { focused = name; GUIUtility.keyboardControl = name == null ? 0 : name.GetHashCode() & 0x7fffffff; }
+        public static void SetNextControlName(string name) { nextName = name; }
+        public static string GetNameOfFocusedControl() { string name; return names.TryGetValue(GUIUtility.keyboardControl, out name) ? name : string.Empty; }
+
+        /// <summary>The control of that name takes the keyboard focus, now or when it is next laid out.</summary>
+        public static void FocusControl(string name)
+        {
+            focusName = name;
+            foreach (KeyValuePair<int, string> control in names)
+                if (control.Value == name) GUIUtility.keyboardControl = control.Key;
+        }
+
+        /// <summary>The next control's ID; it takes the name set for it and the focus asked for that name.</summary>
+        internal static int NextControl()
+        {
+            int id = GUIUtility.NextControlID();
+            if (nextName != null)
+            {
+                names[id] = nextName;
+                if (nextName == focusName) GUIUtility.keyboardControl = id;
+                nextName = null;
+            }
+            return id;
+        }
     }
 
     public static class GUILayout
@@ -111,7 +133,18 @@ namespace UnityEngine
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return text; }
+
+        /// <summary>Holding the keyboard focus, takes a typed key: a character is added at the end
+        /// (Return a new line) within maxLength, Backspace removes the last one.</summary>
+        public static string TextArea(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options)
+        {
+            Event e = Event.current;
+            if (GUI.NextControl() != GUIUtility.keyboardControl || e == null || e.type != EventType.KeyDown || e.character == '\0') return text;
+            if (e.character == '\b') text = text.Substring(0, Math.Max(text.Length - 1, 0));
+            else if (text.Length < maxLength) text += e.character;
+            e.Use();
+            return text;
+        }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
     }
@@ -120,7 +153,13 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, object> states = new Dictionary<Type, object>();
         static string copyBuffer = string.Empty;
+        static int owner, controls;
         public static int keyboardControl { get; set; }
+
+        /// <summary>Before each behaviour's OnGUI: its controls are numbered from there, in the
+        /// order they are laid out, so a control keeps its ID from frame to frame.</summary>
+        internal static void BeginGUI(int ownerID) { owner = ownerID; controls = 0; }
+        internal static int NextControlID() { return unchecked(owner * 397 + ++controls); }
         public static int hotControl { get; set; }
 
         // The system clipboard as the engine keeps it: not public, as ClipboardHelper expects.
