@@ -18,6 +18,9 @@ public class ConnectionTests : MainSceneTest
         PickController(platform);
     }
 
+    /// <summary>The polls the controller has answered so far.</summary>
+    int Polls { get { return _controller.Log.Split('\n').Count(l => l == "read address=0 length=1"); } }
+
     [Fact]
     public void AutoSearchFindsTheControllersPort()
     {
@@ -55,7 +58,7 @@ public class ConnectionTests : MainSceneTest
 
         Type("click UI Root/Windows/Connection/Connect");
 
-        Assert.True(StepUntil(() => SerialPortCTRL.IsOpen && _controller.Log.Split('\n').Count(l => l == "read address=0 length=1") >= 2));
+        Assert.True(StepUntil(() => SerialPortCTRL.IsOpen && Polls >= 2));
         Assert.True(toggle.IsChecked);
         Assert.Equal(57600, SerialPortCTRL._port.BaudRate);
         Assert.True(StepUntil(() => ScratchHttp.isConnected()));
@@ -77,8 +80,8 @@ public class ConnectionTests : MainSceneTest
         Type("click UI Root/Windows/Top/Tabs/Workspace");
         Type("click UI Root/Windows/Top/Tabs/Home");
 
-        int polls = _controller.Log.Split('\n').Count(l => l == "read address=0 length=1");
-        Assert.True(StepUntil(() => _controller.Log.Split('\n').Count(l => l == "read address=0 length=1") >= polls + 2));
+        int polls = Polls;
+        Assert.True(StepUntil(() => Polls >= polls + 2));
         Assert.DoesNotContain("UI Root/Windows/Progress/", Screen);
         Assert.NotNull(BridgeTests.Get("poll"));
     }

@@ -95,13 +95,8 @@ namespace UnityEngine
         public static void SetNextControlName(string name) { nextName = name; }
         public static string GetNameOfFocusedControl() { string name; return names.TryGetValue(GUIUtility.keyboardControl, out name) ? name : string.Empty; }
 
-        /// <summary>The control of that name takes the keyboard focus, now or when it is next laid out.</summary>
-        public static void FocusControl(string name)
-        {
-            focusName = name;
-            foreach (KeyValuePair<int, string> control in names)
-                if (control.Value == name) GUIUtility.keyboardControl = control.Key;
-        }
+        /// <summary>The control of that name takes the keyboard focus when it is next laid out with that name.</summary>
+        public static void FocusControl(string name) { focusName = name; }
 
         /// <summary>The next control's ID; it takes the name set for it and the focus asked for that name.</summary>
         internal static int NextControl()
