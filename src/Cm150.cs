@@ -224,15 +224,14 @@ public static class Cm150
                 else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.controllerAddress"))
                 {
 
-                    // Raw register write. The address and value come directly from the command,
-                    // and both are parsed as Int16.
+                    // Raw register write. The address and value come directly from the command;
+                    // the address is parsed as Int16 and the value as Int64.
                     int startAddr = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long rw_data = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE+1]);
+                    long rw_data = Convert.ToInt64(list[ScratchHttp.LAS_PARAM_WRITE+1]);
                     int length =1;
 
                     // The write width is picked from the magnitude: over 0xFFFF uses 4 bytes, over
-                    // 0xFF uses 2, and anything else, including negatives, uses 1. Because parsing
-                    // is Int16, the 4-byte case cannot occur.
+                    // 0xFF uses 2, and anything else, including negatives, uses 1.
                     if(rw_data>0xffff) length = 4;
                     else if(rw_data>0xff) length = 2;
                     else length = 1;

@@ -159,13 +159,14 @@ public class HWProperty
     }
 
     /// <summary>
-    /// Reloads every table from disk. Both controller lists are cleared first so that calling it
-    /// again does not add duplicate entries. The node caches are not cleared here.
+    /// Reloads every table from disk. Both controller lists and the node caches are cleared first
+    /// so that calling it again neither adds duplicate entries nor returns nodes of old documents.
     /// </summary>
     public static void initialize()
     {
 		cm_1_0_list.Clear ();
 		cm_2_0_list.Clear ();
+		cm_1_0_nodes.Clear(); cm_2_0_nodes.Clear(); dxl_1_0_nodes.Clear(); dxl_2_0_nodes.Clear();
 		string filepath = getFilePathFromAsset( Path.Combine (ControllerPath, "list.ini"));
         string[] lines = null;
         string line = null;
@@ -177,9 +178,13 @@ public class HWProperty
         }
         catch (FileNotFoundException)
         {
-			// With no list.ini the method returns before loading the control items or any control
-			// table, so those dictionaries keep their previous contents.
+			// With no list.ini (or no folder for it) the method returns before loading the control
+			// items or any control table, so those dictionaries keep their previous contents.
 			return ;
+        }
+        catch (DirectoryNotFoundException)
+        {
+            return;
         }
 
         foreach (string l in lines)
@@ -327,8 +332,7 @@ public class HWProperty
     }
 
     /// <summary>
-    /// The cache key is only the XPath, not key, so a lookup for one servo model can return a node
-    /// cached from another model with the same attribute value. A null result is cached too.
+    /// Nodes are cached by servo model and XPath; a null result is cached too.
     /// </summary>
     public static XmlNode getDXLSingleNode(string cm_ver, string key, string attr, string attr_value)
     {
@@ -337,36 +341,41 @@ public class HWProperty
         try
         {
             // attr_value is put into the XPath unescaped; a value containing a quote makes the
-            // expression invalid, and the XmlException is logged and null is returned.
+            // expression invalid, and the XPathException is logged and null is returned.
             string xpath = string.Format("//*[@{0}='{1}']", attr, attr_value);
+            string cacheKey = key + xpath;
 
             if (cm_ver == "1.0")
             {
-                if (dxl_1_0_nodes.ContainsKey(xpath))
+                if (dxl_1_0_nodes.ContainsKey(cacheKey))
                 {
-                    xnode = dxl_1_0_nodes[xpath];
+                    xnode = dxl_1_0_nodes[cacheKey];
                 }
                 else
                 {
                     // An unknown key throws KeyNotFoundException, which this catch does not
                     // handle.
                     xnode = dxl_1_0_documents[key].SelectSingleNode(xpath);
-                    dxl_1_0_nodes.Add(xpath, xnode); 
+                    dxl_1_0_nodes.Add(cacheKey, xnode); 
                 }
 			}else{
-                if (dxl_2_0_nodes.ContainsKey(xpath))
+                if (dxl_2_0_nodes.ContainsKey(cacheKey))
                 {
-                    xnode = dxl_2_0_nodes[xpath];
+                    xnode = dxl_2_0_nodes[cacheKey];
                 }
                 else
                 {
                     xnode = dxl_2_0_documents[key].SelectSingleNode(xpath);
-                    dxl_2_0_nodes.Add(xpath, xnode);
+                    dxl_2_0_nodes.Add(cacheKey, xnode);
                 }
 
 			}
         }
         catch (XmlException exc)
+        {
+            Debug.LogError(exc.Message);
+        }
+        catch (System.Xml.XPath.XPathException exc)
         {
             Debug.LogError(exc.Message);
         }
@@ -379,8 +388,8 @@ public class HWProperty
 	}
         
     /// <summary>
-    /// Works the same way as getDXLSingleNode: the cache is keyed by XPath only, and a missing
-    /// controller throws past the XmlException handler.
+    /// Works the same way as getDXLSingleNode: the cache is keyed by controller and XPath, and a
+    /// missing controller throws past the XML handlers.
     /// </summary>
     public static XmlNode getCMSingleNode(string cm_ver, string cm, string attr, string attr_value)
     {
@@ -389,31 +398,36 @@ public class HWProperty
         try
         {
             string xpath = string.Format("//*[@{0}='{1}']", attr, attr_value);
+            string cacheKey = cm + xpath;
             if (cm_ver == "1.0")
             {
-                if (cm_1_0_nodes.ContainsKey(xpath))
+                if (cm_1_0_nodes.ContainsKey(cacheKey))
                 {
-                    xnode = cm_1_0_nodes[xpath];
+                    xnode = cm_1_0_nodes[cacheKey];
                 }
                 else
                 {
                     xnode = cm_1_0_documents[cm].SelectSingleNode(xpath);
-                    cm_1_0_nodes.Add(xpath, xnode);
+                    cm_1_0_nodes.Add(cacheKey, xnode);
                 }
 			}else{
-                if (cm_2_0_nodes.ContainsKey(xpath))
+                if (cm_2_0_nodes.ContainsKey(cacheKey))
                 {
-                    xnode = cm_2_0_nodes[xpath];
+                    xnode = cm_2_0_nodes[cacheKey];
                 }
                 else
                 {
                     xnode = cm_2_0_documents[cm].SelectSingleNode(xpath);
-                    cm_2_0_nodes.Add(xpath, xnode);
+                    cm_2_0_nodes.Add(cacheKey, xnode);
                 }
 
 			}
         }
         catch (XmlException exc)
+        {
+            Debug.LogError(exc.Message);
+        }
+        catch (System.Xml.XPath.XPathException exc)
         {
             Debug.LogError(exc.Message);
         }

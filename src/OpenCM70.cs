@@ -250,7 +250,7 @@ public static class OpenCM70 {
 				//w ko V01 controllerAddress C ID,baud 바이트,워드,더블워드 B,W,D 0~255,.. 115200 1000000,..
 				else if(parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.controllerAddress")){
 					int address   = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
-					long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
+					long value = Convert.ToInt64(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
 
 					int length = 1;
 

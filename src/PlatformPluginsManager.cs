@@ -109,7 +109,7 @@ public class PlatformPluginsManager : SingletonBase<PlatformPluginsManager>
 
                 for (int i = 0; i < getFiles.Length; i++)
                 {
-                    if (!getFiles[i].StartsWith(portPrefix))
+                    if (!getFiles[i].StartsWith("/dev/tty"))
                     {
                         continue;
                     }

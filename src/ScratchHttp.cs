@@ -164,6 +164,7 @@ public static class ScratchHttp
 		if(failCount > ConnectionWindow.MAX_FAIL_COUNT){
 			connected = false;
 			ScratchHttp.stop();
+			return;
 		}
 
         /* Poll */
@@ -219,9 +220,9 @@ public static class ScratchHttp
 				if(controlItem != null){
 					int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
 					
-					//Motor, Speed 0~255
+					//Motor, Speed 0~255; the servos count again from their own first address
 					int address = int.Parse(controlItem.Attributes.GetNamedItem("address").InnerText);
-					address += (i - 1) * length;
+					address += (i <= 2 ? i - 1 : i - 3) * length;
 
 					writeDynamixel(length, address, 0);
 					Thread.Sleep(10);
@@ -274,9 +275,9 @@ public static class ScratchHttp
 				if(controlItem != null){
 					int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
 					
-					//Motor, Speed 0~255
+					//Motor, Speed 0~255; the servos count again from their own first address
 					int address = int.Parse(controlItem.Attributes.GetNamedItem("address").InnerText);
-					address += (i - 1) * length;
+					address += (i <= 2 ? i - 1 : i - 3) * length;
 
 					writeDynamixel(length, address, 0);
 					Thread.Sleep(10);

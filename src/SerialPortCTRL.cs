@@ -60,9 +60,8 @@ public static class SerialPortCTRL
 
     public static double getCurrentTime()
     {
-        // Scales raw Stopwatch ticks by a fixed 0.0001 instead of Stopwatch.Frequency, so the unit
-        // depends on the tick rate of the machine.
-        return Stopwatch.GetTimestamp() * 0.0001f;
+        // Milliseconds, from the Stopwatch ticks and their frequency.
+        return Stopwatch.GetTimestamp() * 1000.0 / Stopwatch.Frequency;
     }
 
     static void setupPort(string _portname)
@@ -156,6 +155,8 @@ public static class SerialPortCTRL
     /// </summary>
     public static byte[] ReadByteExisting()
     {
+        if (_port == null) return new byte[0];
+
         List<byte> resultLists = new List<byte>();
         int readBytes = -2;
         _port.ReadTimeout = 1;
@@ -202,8 +203,8 @@ public static class SerialPortCTRL
             return new string(resultLists.ToArray());
         }
         _port.ReadTimeout = DEFAULT_READ_TIMEOUT;
-        // Only reached if the port closes mid-read; whatever was read so far is then dropped.
-        return string.Empty;
+        // Only reached if the port closes mid-read; whatever was read so far is returned.
+        return new string(resultLists.ToArray());
     }
 
     /// <summary>
@@ -271,17 +272,16 @@ public static class SerialPortCTRL
         }
         catch (ArgumentException ex1)
         {
-            // Each catch rethrows a new exception of the same base kind, so callers can still
-            // catch TimeoutException, but the message is lost.
-            throw new ArgumentException();
+            // Each catch rethrows the original exception, with its type and message.
+            throw;
         }
         catch (TimeoutException ex2)
         {
-            throw new TimeoutException();
+            throw;
         }
         catch (Exception ex3)
         {
-            throw new Exception();
+            throw;
         }
     }
 
@@ -296,7 +296,8 @@ public static class SerialPortCTRL
         try
         {
             _port.Write(data);
-
+            if (postDelay > 0)
+                Thread.Sleep(postDelay);
             return true;
         }
         catch (Exception e)

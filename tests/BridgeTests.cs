@@ -71,7 +71,8 @@ public class BridgeTests : MainSceneTest
         Get("w.ko.V01.LEDModule/9/1/both");
         Get("w.ko.V01.userDevice/10/2/7");
         Get("w.ko.V01.controllerAddress/11/300/1000");
-        AssertWritten("address=136 length=2 value=500", "address=138 length=2 value=1524", "address=84 length=1 value=15",
+        Get("w.ko.V01.controllerAddress/17/310/1000000");
+        AssertWritten("address=310 length=4 value=1000000", "address=136 length=2 value=500", "address=138 length=2 value=1524", "address=84 length=1 value=15",
             "address=85 length=1 value=2", "address=84 length=1 value=255", "address=85 length=1 value=3",
             "address=86 length=1 value=2", "address=127 length=1 value=1", "address=140 length=2 value=1124",
             "address=160 length=2 value=512", "address=210 length=1 value=3", "address=221 length=1 value=7",
@@ -85,10 +86,15 @@ public class BridgeTests : MainSceneTest
         foreach (string value in new[] { "button 1", "ir4 777", "address500 4660", "left 2", "right 1" })
             Assert.Contains("r.value/" + value + "\n", poll);
 
-        Get("w.ko.V01.servoSpeed/16/3/CW/100");
+        Get("w.ko.V01.servoSpeed/16/1/CW/100");
         Get("reset_all");
-        Assert.Contains("write address=144 length=2 value=0\n", _controller.Log.Substring(_controller.Log.LastIndexOf("value=100")));
+        Assert.Contains("write address=140 length=2 value=0\n", _controller.Log.Substring(_controller.Log.LastIndexOf("value=100")));
         Assert.DoesNotContain("r.value/button", Get("poll"));
+
+        // Control-table nodes are kept apart per controller; a value that breaks the XPath finds none.
+        Assert.NotNull(HWProperty.getCMSingleNode("2.0", "CM-150", "itemidx", "10"));
+        Assert.Null(HWProperty.getCMSingleNode("2.0", "CAR_CONT", "itemidx", "10"));
+        Assert.Null(HWProperty.getCMSingleNode("2.0", "CM-150", "itemidx", "1'0"));
     }
 
     [Fact]
@@ -132,7 +138,8 @@ public class BridgeTests : MainSceneTest
         Get("w.ko.V01.LEDModule/11/2/left");
         Get("w.ko.V01.userDevice/12/1/9");
         Get("w.ko.V01.controllerAddress/13/400/30000");
-        AssertWritten("address=80 length=1 value=1", "address=79 length=1 value=1", "address=81 length=1 value=1",
+        Get("w.ko.V01.controllerAddress/18/410/1000000");
+        AssertWritten("address=410 length=4 value=1000000", "address=80 length=1 value=1", "address=79 length=1 value=1", "address=81 length=1 value=1",
             "address=66 length=2 value=5", "address=84 length=1 value=5", "address=85 length=1 value=4",
             "address=85 length=1 value=8", "address=86 length=1 value=1", "address=138 length=2 value=1023",
             "address=126 length=1 value=0", "address=142 length=2 value=2047", "address=156 length=2 value=1023",
@@ -148,7 +155,7 @@ public class BridgeTests : MainSceneTest
 
         Get("reset_all");
         string afterReset = _controller.Log.Substring(_controller.Log.LastIndexOf("value=30000"));
-        foreach (string write in new[] { "address=150 length=2 value=0", "address=81 length=1 value=0" })
+        foreach (string write in new[] { "address=140 length=2 value=0", "address=146 length=2 value=0", "address=81 length=1 value=0" })
             Assert.Contains("write " + write + "\n", afterReset);
     }
 

@@ -14,6 +14,7 @@ public class DynamixelCTRLTests : SceneTest
     {
         Assert.Equal(TaskPacketCommander.ping, DynamixelCTRL.MakePacket(200, INSTRUCTION.PING, new byte[0]));
         Assert.Equal(TaskPacketCommander.reboot, DynamixelCTRL.MakePacket(200, INSTRUCTION.REBOOT, new byte[0]));
+        Assert.Equal(TaskPacketCommander.rebootBroadcast, DynamixelCTRL.MakePacket(0xFE, INSTRUCTION.REBOOT, new byte[0]));
         Assert.Equal(TaskPacketCommander.playMode, DynamixelCTRL.MakePacket(200, INSTRUCTION.WRITE, new byte[] { 21, 0, 1 }));
         Assert.Equal(TaskPacketCommander.bootloader, DynamixelCTRL.MakePacket(200, INSTRUCTION.WRITE, new byte[] { 21, 0, 4 }));
     }

@@ -75,9 +75,9 @@ namespace TaldeNex
                 {
                     ReadErrorCount = 0;
                 }
+                _isReady = value;
                 if (onReadyAction != null)
                     onReadyAction(value);
-                _isReady = value;
             }
         }
 

@@ -49,9 +49,9 @@ namespace TaldeNex
         public static readonly byte[] ping = { 255, 255, 0xFD, 0, TaskCommanderBase.ID_Controller, 3, 0, 1, 59, 250 };
         public static readonly byte[] reboot = { 255, 255, 0xFD, 0, TaskCommanderBase.ID_Controller, 3, 0, 8, 13, 250 };
         /// <summary>
-        /// Same as reboot but sent to ID 0xFE, so any device answers.
+        /// Same as reboot but sent to ID 0xFE, so every device takes it; none answers.
         /// </summary>
-        public static readonly byte[] rebootBroadcast = { 255, 255, 0xFD, 0, 0xFE, 3, 0, 8, 13, 250 };
+        public static readonly byte[] rebootBroadcast = { 255, 255, 0xFD, 0, 0xFE, 3, 0, 8, 7, 66 };
         public static readonly byte[] playMode = { 255, 255, 253, 0, TaskCommanderBase.ID_Controller, 6, 0, 3, 21, 0, 1, 79, 167 };
         public static readonly byte[] bootloader = { 255, 255, 253, 0, TaskCommanderBase.ID_Controller, 6, 0, 3, 21, 0, 4, 81, 167 };
         #endregion
@@ -74,10 +74,9 @@ namespace TaldeNex
                     rxPacket = SerialPortCTRL.ReadByteExisting();
                     Debug.Log("# 57600 rxPacket Length : " + rxPacket.Length);
 
-                    // Stops 11 bytes short of the end, but 14 bytes are copied from jx, so a
-                    // header found near the end of a short reply throws and ends up in the outer
-                    // catch.
-                    for (int jx = 0; jx < rxPacket.Length - 11; jx++)
+                    // Stops 13 bytes short of the end, so a whole 14-byte reply follows each header
+                    // looked at.
+                    for (int jx = 0; jx < rxPacket.Length - 13; jx++)
                     {
                         if (rxPacket[jx] == 0xFF && rxPacket[jx + 1] == 0xFF && rxPacket[jx + 2] == 0xFD && rxPacket[jx + 3] == 0x00)
                         {
@@ -123,7 +122,7 @@ namespace TaldeNex
                         rxPacket = SerialPortCTRL.ReadByteExisting();
                         Debug.Log("# 1900 rxPacket Length : " + rxPacket.Length);
 
-                        for (int jx = 0; jx < rxPacket.Length - 11; jx++)
+                        for (int jx = 0; jx < rxPacket.Length - 13; jx++)
                         {
                             if (rxPacket[jx] == 0xFF && rxPacket[jx + 1] == 0xFF && rxPacket[jx + 2] == 0xFD && rxPacket[jx + 3] == 0x00)
                             {
