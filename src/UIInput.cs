@@ -83,14 +83,16 @@ public class UIInput : UIStateButton
             
             if (this.selected)
             {
+                // The composition is placed with local copies, so the stored selection does not move.
+                int starti = mSelectionStart, endi = mSelectionEnd;
                 string ime = Input.compositionString;
                 if (ime.Length > 0)
                 {
-                    labelText = _Insert(labelText, ime, ref mSelectionStart, ref mSelectionEnd);
+                    labelText = _Insert(labelText, ime, ref starti, ref endi);
                 }                
                 ShowCaret(labelText);
                 ShowHighlight(labelText);
-                RepositeCaretAndHighlight(labelText, mSelectionStart, mSelectionEnd);
+                RepositeCaretAndHighlight(labelText, starti, endi);
             }
             else
             {                
@@ -339,6 +341,11 @@ public class UIInput : UIStateButton
                 if (String.IsNullOrEmpty(this.labelText))
                 {
                     this.labelText = this.emptyText;
+                }
+                else if (isPassword)
+                {
+                    // The label shows asterisks while selected; the typed password is in _text.
+                    this.labelText = this._text;
                 }
                 
                 this._text = this.labelText;
@@ -880,6 +887,17 @@ public class UIInput : UIStateButton
                 }
             }
             this.mBlankTex.Apply();
+        }
+    }
+
+    /// <summary>
+    /// Releases the texture of the caret and highlight with the field.
+    /// </summary>
+    protected virtual void OnDestroy()
+    {
+        if (this.mBlankTex != null)
+        {
+            Destroy(this.mBlankTex);
         }
     }
 

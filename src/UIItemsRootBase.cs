@@ -492,8 +492,10 @@ public abstract class UIItemsRootBase : UIControlBase
         if (useDragdropOrScroll == false)
             return;
 
+        // The flag belongs to this press only; a drag with nothing picked has nothing to drop.
         bool isDragging = _isDragging;
-        if (isDragging)
+        _isDragging = false;
+        if (isDragging && _dragItems.Count > 0)
         {
             _dragItems.Sort(delegate (UIItemBase item1, UIItemBase item2)
             {
@@ -581,8 +583,8 @@ public abstract class UIItemsRootBase : UIControlBase
 
     public void ForcePick(int idx, SelectedState selectedState)
     {
-        // Only the upper bound is checked; a negative index reaches the list access and is caught
-        // below.
+        // Only the upper bound is checked; a negative index reaches the list access, whose error
+        // is logged with the index and passed on.
         if (items.Count <= idx)
         {
             Debug.LogWarning("idx out of range!");
@@ -596,6 +598,7 @@ public abstract class UIItemsRootBase : UIControlBase
         catch (Exception)
         {
             Debug.LogError(idx);
+            throw;
         }
     }
 

@@ -48,11 +48,11 @@ public class UIList3 : UIItemsRootControl {
 		// caching position
 		Vector3 cachePos = _CalcPos( itemIndex );
 
-		// Nudging the new item one unit past the slot's position puts it just after the item
+		// Nudging the new item one unit before the slot's position puts it just ahead of the item
 		// already there, so the position sort places it at itemIndex and shifts the rest down.
 		switch( direction ) {
-		case Direction.Horizontal: cachePos += Vector3.right; break;
-		case Direction.Vertical: cachePos += Vector3.down; break; }
+		case Direction.Horizontal: cachePos += Vector3.left; break;
+		case Direction.Vertical: cachePos += Vector3.up; break; }
 
 		newItem.CachedTransform.localPosition = cachePos;
 		items.Add( newItem );

@@ -427,6 +427,7 @@ public class UIMonitoringList : UIItemsRootControl
 		catch (System.Exception)
 		{
 			Debug.LogError(columnsIndex);
+			throw;
 		}
 	}
 	
@@ -445,6 +446,7 @@ public class UIMonitoringList : UIItemsRootControl
 		catch (System.Exception)
 		{
 			Debug.LogError(columnsIndex);
+			throw;
 		}
 	}
 	

@@ -12,6 +12,9 @@ public class UISelectButton : UICommonButton
     {
         base.OnClick();
 
+        // Clicks the base class ignores (during a pinch, disabled, long tooltip) select nothing.
+        if (Root3D.IsMultiTouching || !IsEnabled || isLongTooltip) return;
+
         // The button is read during the click message. If neither button came up this frame, the
         // state stays but onSelect still fires.
         if (Input.GetMouseButtonUp(0))

@@ -74,7 +74,8 @@ public class UITabButtonGroup : MonoBehaviour {
 			SelectedState prevState = tab.SelectedState;
 			tab.SelectedState = SelectedState.Deselected;
 			
-			_currentTab = null;
+			// Only untabbing the current tab leaves the group without one.
+			if( tab == _currentTab ) _currentTab = null;
 			
 			if( tab.targetWindow != null ) tab.targetWindow.Close();
 			// -1 is sent only when the tab really was selected, so untabbing all tabs at refresh

@@ -15,6 +15,7 @@ public class UITaskIconTextIconText : UITaskElement
     UISprite _background2;
 
     Color _idleColor;
+    Color _idleColor2;
 
     public void SetBackground2Active(bool active)
     {
@@ -71,6 +72,7 @@ public class UITaskIconTextIconText : UITaskElement
         _text.color = dualElem.textColor;
         _text2.color = dualElem.textColor2;
         _idleColor = dualElem.textColor;
+        _idleColor2 = dualElem.textColor2;
 
         float txtW = _text.relativeSize.x * _text.cachedTransform.localScale.y + UITaskElement.fontMargin;
         float txt2W = _text2.relativeSize.x * _text2.cachedTransform.localScale.y + UITaskElement.fontMargin;
@@ -107,10 +109,9 @@ public class UITaskIconTextIconText : UITaskElement
     public override void OnDepickParentLine()
     {
         base.OnDepickParentLine();
-        // Both labels return to the first text colour; the original second text colour is not
-        // kept.
+        // Each label returns to its own text colour.
         _text.color = _idleColor;
-        _text2.color = _idleColor;
+        _text2.color = _idleColor2;
         SetBackground2Active(true);
     }
 }

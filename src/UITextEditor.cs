@@ -143,9 +143,9 @@ public class UITextEditor : UIControlBase {
 		if( multiline ) Text = changedText;
 		else Text = changedText.Replace( "\n", string.Empty ).Replace( "\r", string.Empty );
 
-		// Everything is selected on the first GUI pass after enabling; OnDisable clears the flag
-		// so this happens again on re-enable.
-		if( !_prevFocused ) {
+		// Everything is selected on the first focused GUI pass after enabling; OnDisable clears the
+		// flag so this happens again on re-enable.
+		if( isFocused && !_prevFocused ) {
 			_TextEditor.SelectAll();
 			_prevFocused = true;
 		}

@@ -171,6 +171,8 @@ public class UITextViewer : UIControlBase
 			// The bar fraction is view height over text height, e.g. 200/500 = 0.4. An empty label
 			// gets a full bar instead of dividing by zero.
 			scrollbar.barSize = _labelSize.y > 0 ? _viewSize.y / _labelSize.y : 1;
+			// The bar goes back to the top with the label.
+			scrollbar.scrollValue = 0;
 			_ignoreCallBacks = false;
 		}
 		

@@ -24,8 +24,8 @@ public class UIToastWindow : Window
 	/// </summary>
 	public UIWidget[] titleWidget;
 	/// <summary>
-	/// Seconds the toast stays open before _ToastProcess closes it. MakeToast takes a periodTime
-	/// argument but never assigns it here, so this field is what governs the duration.
+	/// Seconds the toast stays open before _ToastProcess closes it. MakeToast sets it from its
+	/// periodTime argument.
 	/// </summary>
 	public float periodTime = 1.0f;
 	/// <summary>
@@ -69,6 +69,7 @@ public class UIToastWindow : Window
 		_instance.titleText.text = title;
 
 		_instance.label.text = message;
+		_instance.periodTime = periodTime;
 
 		// Open runs before _UpdateBackground so that the children, label included, are active when
 		// the label size is measured.

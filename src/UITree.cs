@@ -401,7 +401,7 @@ public class UITree : UIItemsRootBase
 		{
 			UITreeItem item = pickTargets[i];
 			
-			if (!item.IsEnabled) return;
+			if (!item.IsEnabled) continue;
 			
 			item.SelectedState = state;
 			
@@ -432,7 +432,7 @@ public class UITree : UIItemsRootBase
 		{
 			UITreeItem item = targets[i] as UITreeItem;
 			
-			if (!item.IsEnabled) return;
+			if (!item.IsEnabled) continue;
 			
 			item.SelectedState = state;
 			

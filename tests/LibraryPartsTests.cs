@@ -64,6 +64,13 @@ public class LibraryPartsTests : MainSceneTest
 
         Type("click UI Root/Windows/Tree Window/Tree/_Items/Node[3]");
         Assert.Equal(new[] { "leg" }, tree.PickedNodes.Select(n => (string)n.Data.attributes[0]));
+
+        // A disabled row is passed over; the rows after it are still picked.
+        tree.items[1].IsEnabled = false;
+        tree.ForcePickHierarchy(SelectedState.Selected1, (UITreeItem)tree.items[0]);
+        Assert.Equal(new[] { "leg", "robot", "hand" }, tree.PickedNodes.Select(n => (string)n.Data.attributes[0]));
+        tree.ForcePick(SelectedState.Deselected, tree.items[1], tree.items[2]);
+        Assert.Equal(new[] { "leg", "robot" }, tree.PickedNodes.Select(n => (string)n.Data.attributes[0]));
     }
 
     [Fact]
@@ -97,6 +104,9 @@ public class LibraryPartsTests : MainSceneTest
         Assert.Equal("row 6", list.PickedItem.GetData<string>(0));
         list.ForcePick(list.items[8]);
         Assert.Equal(new[] { "row 6", "row 8" }, list.PickedItems.Select(i => i.GetData<string>(0)));
+
+        // A column shorter than the list is an error to the caller.
+        Assert.Throws<System.IndexOutOfRangeException>(() => list.SetColumns(0, new object[] { "row 0" }));
     }
 
     [Fact]
@@ -179,6 +189,16 @@ public class LibraryPartsTests : MainSceneTest
 
         Assert.Equal("bcaxbc", submitted);
         Assert.False(input.selected);
+
+        // A password field shows asterisks and submits what was typed.
+        input.isPassword = true;
+        Type("click UI Root/Windows/Text/Input");
+        Type("key p");
+        Type("key w");
+        Assert.Equal("**", input.labelText);
+        Type("key Return");
+        Assert.Equal("pw", submitted);
+        Assert.Equal("pw", input.text);
     }
 
     [Fact]

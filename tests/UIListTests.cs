@@ -83,6 +83,38 @@ public class UIListTests : MainSceneTest
     }
 
     [Fact]
+    public void AnEmptyRowGoesInAtItsIndex()
+    {
+        UIList3 list = OpenControllerList();
+
+        list.InsertEmptyItem(1);
+
+        Assert.Equal(1, list.items.FindIndex(i => i.GetData() == null || i.GetData<string>(0) == null));
+        Assert.Equal("CAR_CONT", list.items[2].GetData<string>(0));
+    }
+
+    [Fact]
+    public void APressAfterADragDropsNothing()
+    {
+        UIList3 list = OpenControllerList();
+        list.useDragdropOrScroll = true;
+        list.useMultiPicker = true;
+        GameObject row = GameObject.Find(Rows + "[0]");
+        row.SendMessage("OnPress", true);
+        row.SendMessage("OnDrag", Vector2.zero);
+        row.SendMessage("OnPress", false);
+
+        // Ctrl+click takes the row out of the pick, so the press drags nothing.
+        Input.HoldKey(KeyCode.LeftControl, true);
+        Step();
+        Type("click " + Rows + "[0]");
+        Input.HoldKey(KeyCode.LeftControl, false);
+
+        Assert.Empty(list.PickedItems);
+        Assert.DoesNotContain("[Exception]", Logged);
+    }
+
+    [Fact]
     public void ADoubleClickRaisesOnDoublePick()
     {
         UIList3 list = OpenControllerList();
