@@ -10,11 +10,12 @@ public class EffectSwitch : MonoBehaviour
         SlideGoal
     }
 
+    [SerializeField]
     private EffectType _effectType;
 
     private void Awake()
     {
-        // _effectType is not serialized, so it keeps its default, FadeIn.
+        // _effectType is set in the inspector; it defaults to FadeIn.
         switch ( _effectType ) {
             case EffectType.FadeIn:
                 ToggleEffector[] effectors = GetComponents<ToggleEffector>();

@@ -32,6 +32,14 @@ public class ItemsRootFocuser : MonoBehaviour
         SingletonBase<ScreenResolution>.Instance.onScreenResize += _CalculateParameters;
     }
 
+    protected void OnDestroy()
+    {
+        // The resolution may outlive this camera, so its handler is removed here.
+        ScreenResolution resolution = FindObjectOfType(typeof(ScreenResolution)) as ScreenResolution;
+        if (resolution != null)
+            resolution.onScreenResize -= _CalculateParameters;
+    }
+
     protected void LateUpdate()
     {
         // Also polls the screen size, so a resize is caught even if the onScreenResize event is

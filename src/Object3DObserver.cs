@@ -156,9 +156,9 @@ public class Object3DObserver : MonoBehaviour
     {
         var hoveredObject             = UICamera.hoveredObject;
         var hoverObjectIsNull         = hoveredObject == null;
-        // True when the hovered object's layer is not in ignoreLayer. Input goes to the camera
-        // when nothing is hovered or the hovered object's layer is outside the mask.
-        var isIgnoredHoverObject      = hoveredObject != null && (((1 << hoveredObject.layer) & ignoreLayer.value) == 0);
+        // True when the hovered object's layer is in ignoreLayer. Input goes to the camera when
+        // nothing is hovered or the hovered object's layer is in the mask.
+        var isIgnoredHoverObject      = hoveredObject != null && (((1 << hoveredObject.layer) & ignoreLayer.value) != 0);
         var canHandleInput            = hoverObjectIsNull || isIgnoredHoverObject;
 
         if (Input.touchCount >= 2)

@@ -13,6 +13,7 @@ public class PanelMover : Mover
         get {
             if ( _goalTransform == null ) {
                 Debug.LogError( "목표지점을 지정해주세요." );
+                return Vector3.zero;
             }
             // The position is cached on first use while playing, so the gizmo does not follow the
             // goal as it moves; in edit mode it is read on every call.

@@ -106,7 +106,8 @@ public class RelativeClipSize : RelativeBase
 		}
 		else
 		{
-			Vector4 clip = new Vector4();
+			// A style other than the three below keeps the clip's size.
+			Vector4 clip = originClipRange;
 
 			if(_style == UIStretch.Style.Horizontal)
 			{

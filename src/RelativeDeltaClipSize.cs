@@ -51,7 +51,7 @@ public class RelativeDeltaClipSize : RelativeBase
 			return;
 		}
 
-		// Throws when transformPoint is unset; the vector built here is not used by the coroutine.
+		// Throws when transformPoint is unset; the panel keeps its own z.
 		Vector3 autoUpdatePos = new Vector3(transformPoint.localPosition.x, transformPoint.localPosition.y, transform.localPosition.z);
 
 		Vector4 originClipRange = _Panel.clipRange;
@@ -83,9 +83,9 @@ public class RelativeDeltaClipSize : RelativeBase
 	/// </summary>
 	private IEnumerator _LateUpdatePosition(Vector3 position)
 	{
-		// The move waits until the end of the frame, after the clip change, and copies
-		// transformPoint's local position including its z.
+		// The move waits until the end of the frame, after the clip change, and takes
+		// transformPoint's local x and y with the panel's own z.
 		yield return new WaitForEndOfFrame();
-		transform.localPosition = transformPoint.localPosition;
+		transform.localPosition = position;
 	}
 }

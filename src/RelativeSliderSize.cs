@@ -77,9 +77,8 @@ public class RelativeSliderSize : RelativeBase
 		yield return new WaitForEndOfFrame();
 		
 		BoxCollider collider = NGUITools.AddWidgetCollider(gameObject);
-		// The collider size is read from the background, so background must not be null here, even
-		// though the code above treats it as optional.
-		collider.size = background.transform.localScale;
+		// The collider size is read from the background, or from the slider's size without one.
+		collider.size = background ? background.transform.localScale : (Vector3)_slider.fullSize;
 		
 		if (_slider.direction == UISlider.Direction.Horizontal)
 		{

@@ -32,7 +32,7 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
                 logBuilder.Insert(0, value);
 
                 if (logBuilder.Length > max)
-                    logBuilder = logBuilder.Remove(max - 1, logBuilder.Length - max);
+                    logBuilder = logBuilder.Remove(max, logBuilder.Length - max);
             }
         }
     }
@@ -112,13 +112,13 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
 
                 // On Android, a screen narrower than the design ratio keeps the design width and
                 // gets a taller virtual height. Example: on 1080x720, diff is 0.5, so the size
-                // becomes 1080x360 and manualHeight is 360.
+                // becomes 540x360 and manualHeight is 360.
                 if (wVSh)
                 {
                     float diff = sceneSize.x / Screen.width;
 
                     // view port 높이 시작
-                    _resolutionSize.x = Screen.width;
+                    _resolutionSize.x = sceneSize.x;
                     _resolutionSize.y = Screen.height * diff;
 
                     rootUI.manualHeight = (int)_resolutionSize.y;

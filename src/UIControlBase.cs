@@ -155,7 +155,7 @@ public abstract class UIControlBase : MonoBehaviour
 						// If none is found, focus goes to the first other open control above the
 						// dim. If there are none, it stays on this control.
 						List<UIControlBase> itself = items.FindAll(c => c.IsOpened && Window.IsOverTheDim(c));
-						if (itself != null && itself.Count > 0)
+						if (itself.Exists(c => c != this))
 						{
 							for (int i=0; i<itself.Count; i++)
 								if (this != itself[i])
@@ -202,7 +202,7 @@ public abstract class UIControlBase : MonoBehaviour
 					else
 					{
 						List<UIControlBase> itself = items.FindAll(c => c.IsOpened && Window.IsOverTheDim(c));
-						if (itself != null && itself.Count > 0)
+						if (itself.Exists(c => c != this))
 						{
 							for (int i=0; i<itself.Count; i++)
 								if (this != itself[i])

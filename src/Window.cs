@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// 배경화면, 타이틀, 여러 버튼을 가질 수 있는 기본 윈도우 클래스입니다.
@@ -92,11 +93,10 @@ public class Window : MonoBehaviour {
 	{
 		protected set
 		{
-			// Stack.Pop removes only the top element. This avoids a duplicate only when the value
-			// is on top, and a value deeper in the stack can be pushed twice.
+			// The value is taken out wherever it lies in the stack, so it is listed once, on top.
 			if (_okButtonStack.Contains(value))
 			{
-				_okButtonStack.Pop();
+				_okButtonStack = new Stack<UICommonButton>(_okButtonStack.Where(b => b != value).Reverse());
 			}
 			_okButtonStack.Push(value);
 		}
@@ -118,7 +118,7 @@ public class Window : MonoBehaviour {
 		{
 			if (_cancelButtonStack.Contains(value))
 			{
-				_cancelButtonStack.Pop();
+				_cancelButtonStack = new Stack<UICommonButton>(_cancelButtonStack.Where(b => b != value).Reverse());
 			}
 			_cancelButtonStack.Push(value);
 		}

@@ -64,21 +64,20 @@ public class WindowRoot : MonoBehaviour {
     {
 		for (int i = 0, length = _windowList.Count; i < length; ++i)
 		{
-			// Z is assigned in list order, then the list is sorted by name. The next Refresh
-			// therefore layers windows by name, not by the order they were selected. With zStep
-			// -10, index 2 gets z -20.
+			// Z is assigned in list order, the order windows were selected in while playing. With
+			// zStep -10, index 2 gets z -20.
 			Transform trans = _windowList[i].transform;
 			trans.localPosition = new Vector3(trans.localPosition.x, trans.localPosition.y, i * zStep);
 
         }
 
-		_windowList.Sort((w1, w2) =>
-		{
-			return w1.name.CompareTo(w2.name);
-		});
-
 		if (!Application.isPlaying)
 		{
+			// In edit mode the next Refresh layers windows by name.
+			_windowList.Sort((w1, w2) =>
+			{
+				return w1.name.CompareTo(w2.name);
+			});
 
 			if (fullScreenClipMode)
 			{

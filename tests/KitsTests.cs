@@ -18,6 +18,8 @@ public class KitsTests : MainSceneTest
         XSizeRatio ratio = null;
         UISprite sprite = null;
         UITable table = null;
+        UIPanel clip = null;
+        RelativeDeltaClipSize delta = null;
         Engine.LoadScene(() =>
         {
             table = Scenes.Add<OnChangeResolutionTableReposite>(UIRootObject, "Table").GetComponent<UITable>();
@@ -31,6 +33,16 @@ public class KitsTests : MainSceneTest
             sprite = Scenes.Sprite(relative.gameObject, "Sprite", "bar", 10, 10);
             Scenes.Serialize(relative, "_style", UIStretch.Style.Both);
             relative.SetPercentValue(new Vector2(0.5f, 0.25f));
+            // A clip with no style, a moved panel and a slider without a background.
+            clip = Scenes.Add<RelativeClipSize>(UIRootObject, "Clip").gameObject.AddComponent<UIPanel>();
+            clip.clipRange = new Vector4(0, 0, 300, 200);
+            delta = Scenes.Add<RelativeDeltaClipSize>(UIRootObject, "Delta");
+            delta.gameObject.AddComponent<UIPanel>();
+            delta.transform.localPosition = new Vector3(0, 0, -5);
+            delta.transformPoint = Scenes.Go(UIRootObject, "Point", 40, 30).transform;
+            Scenes.Add<RelativeSliderSize>(UIRootObject, "Slider");
+            foreach (RelativeBase part in new RelativeBase[] { clip.GetComponent<RelativeClipSize>(), delta, GameObject.Find("UI Root/Slider").GetComponent<RelativeSliderSize>() })
+                part.SetPercentValue(new Vector2(0.5f, 0.25f));
         });
         Step(3);
         Assert.Equal(new Vector3(20, 10, 1), ratio.transform.localScale);
@@ -46,6 +58,9 @@ public class KitsTests : MainSceneTest
         // The UI root keeps 800 units of height, so the screen is 2000 by 800 units.
         Assert.Equal(new Vector3(60, 30, 1), ratio.transform.localScale);
         Assert.Equal(new Vector3(1000, 200, 1), sprite.transform.localScale);
+        Assert.Equal(new Vector2(300, 200), new Vector2(clip.clipRange.z, clip.clipRange.w));
+        Assert.Equal(new Vector3(40, 30, -5), delta.transform.localPosition);
+        Assert.DoesNotContain("[Exception]", Logged);
     }
 
     [Fact]
@@ -130,6 +145,12 @@ public class KitsTests : MainSceneTest
         ports[1].window.Open();
         Assert.False(ports[0].window.IsOpened);
         Assert.Same(ports[1], viewPorts.OpenedViewPort);
+
+        // Over a UI widget outside the ignored layers the wheel leaves the camera alone.
+        UICamera.hoveredObject = ports[1].window.gameObject;
+        Input.SetAxis("Mouse ScrollWheel", 0.5f);
+        Step();
+        Assert.Equal(-10f, controller.transform.position.z, 3);
 
         // A wheel notch moves the camera nearer its target; a right drag turns it.
         UICamera.hoveredObject = null;

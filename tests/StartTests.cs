@@ -81,6 +81,8 @@ public class StartTests : MainSceneTest
         PortListWindow ports = Editor.portWindow;
 
         Assert.True(ports.IsOpened);
+        // Windows lie in the order they were opened: the controller window stays over the home page.
+        Assert.True(Editor.homeWindow.controllerWindow.transform.localPosition.z < Editor.homeWindow.transform.localPosition.z);
         Assert.Contains("COM7", ports.portList.GetColumns<string>(1));
         Assert.Contains("USB Serial Port", ports.portList.GetColumns<string>(0));
         int row = System.Array.IndexOf(ports.portList.GetColumns<string>(1), "COM7");
@@ -185,6 +187,18 @@ public class StartTests : MainSceneTest
         Type("click UI Root/Windows/Confirm/OK");
         Assert.True(ok);
         Assert.False(Editor.confirmWindow.IsOpened);
+
+        // With the list focuser stopped, Return goes to the OK button of the window opened last,
+        // then to the one under it, also when the last one had been opened before.
+        ItemsRootFocuser.focuserStop = true;
+        Editor.messageWindow.Open();
+        Editor.confirmWindow.Open();
+        Type("key Return");
+        Type("key Return");
+        ItemsRootFocuser.focuserStop = false;
+        Assert.False(Editor.confirmWindow.IsOpened);
+        Assert.False(Editor.messageWindow.IsOpened);
+        Assert.True(Editor.homeWindow.controllerWindow.IsOpened);
 
         Editor.progressWindow.Open();
         Assert.True(Editor.progressWindow.IsOpened);
