@@ -649,11 +649,10 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
         }
         else
         {
+            // The HTTP service is stopped only when the quit goes ahead.
+            ScratchHttp.stop();
             OnQuitUI();
         }
-
-        // Runs on both paths, so the HTTP service is stopped even when the quit is cancelled.
-        ScratchHttp.stop();
     }
     protected virtual void OnQuitUI()
     {

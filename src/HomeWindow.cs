@@ -75,9 +75,9 @@ public class HomeWindow : MainWindowBase
 		{
 			for (int j = 0; j < dataSets[i].data.Length; ++j)
 			{
-				// Dictionary.Add throws on a duplicate key, so a second call without clearing
-				// jsonDict fails. A language whose data is null also throws here.
-				jsonDict.Add(dataSets[i].languageCode+"."+dataSets[i].data[j].asset.name, JSONNode.Parse(dataSets[i].data[j].asset.text));
+				// A second call replaces the data sets of the first. A language whose data is null
+				// throws here.
+				jsonDict[dataSets[i].languageCode+"."+dataSets[i].data[j].asset.name] = JSONNode.Parse(dataSets[i].data[j].asset.text);
 			}
 		}
     }

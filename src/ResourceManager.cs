@@ -79,9 +79,10 @@ public class ResourceManager : SingletonBase<ResourceManager>
 
 	public void StartTableUpdate()
 	{
-		// Clears the visible list and resets the flag so _UpdateView rebuilds it, but keeps
-		// _textureTable, so reloaded keys overwrite their old entries.
+		// Clears the visible list and the table and resets the flag, so _UpdateView rebuilds the
+		// list once every path has loaded again.
 		_textures.Clear();
+		_textureTable.Clear();
 
 
 		_updateIndex = 0;

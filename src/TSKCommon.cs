@@ -200,6 +200,7 @@ public class TSKCommon
 
     public static string srcTreeToString()
     {
+        TSKCommon.srcString = string.Empty;
         TSKCommon.srcTree.walkTree(new SrcTreeToString());
         return TSKCommon.srcString;
     }
@@ -208,7 +209,7 @@ public class TSKCommon
     {
         public int handleTreeNode(TreeNode node)
         {
-            // srcString is never reset, so each call appends to the text from earlier calls.
+            // srcTreeToString empties srcString first, so each call gives only the current tree.
             TSKCommon.srcString += node.ToString();
             return (int)E_Code.TCallback.CONTINUE_TRAVERSE;
         }

@@ -207,6 +207,7 @@ public class TaskEditor : GUIMainBase
                 // DisplayIcon holds the path of the installed editor executable; it is later used
                 // as the program to start.
                 object DisplayIconValue = key.GetValue("DisplayIcon");
+                key.Close();
 
                 if (DisplayIconValue == null)
                 {
@@ -244,6 +245,7 @@ public class TaskEditor : GUIMainBase
                 string registry_key = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\edu.media.mit.Scratch2Editor";
                 RegistryKey key = Registry.LocalMachine.OpenSubKey(registry_key);
                 object DisplayIconValue = key.GetValue("DisplayIcon");
+                key.Close();
 
                 if (DisplayIconValue == null)
                 {
@@ -352,11 +354,16 @@ public class TaskEditor : GUIMainBase
         StreamReader sReader = new StreamReader(stream, System.Text.UTF8Encoding.UTF8);
 
 
-        _LoadSource(sReader);
-
-        // The reader is closed after the stream it wraps; both are released only when _LoadSource
-        // returns normally.
-        stream.Close(); sReader.Close();
+        try
+        {
+            _LoadSource(sReader);
+        }
+        finally
+        {
+            // The reader is closed after the stream it wraps; both are released even when
+            // _LoadSource throws.
+            stream.Close(); sReader.Close();
+        }
 
         _UpdateFileName(filePath);
         homeWindow.recentProjectWindow.ApplyRecentFile(filePath);
@@ -476,6 +483,7 @@ public class TaskEditor : GUIMainBase
         process.StartInfo = startInfo;
         process.EnableRaisingEvents = true;
         process.Start();
+        process.Dispose();
     }
 
     private void copyExampleAndRunScratch(TextAsset asset, string displayIcon, bool doCopy, string fileFullPath)
@@ -494,6 +502,7 @@ public class TaskEditor : GUIMainBase
         process.StartInfo = startInfo;
         process.EnableRaisingEvents = true;
         process.Start();
+        process.Dispose();
     }
 
     private void runFileBrowser()

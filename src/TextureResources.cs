@@ -64,6 +64,11 @@ public class TextureResources : SingletonBase<TextureResources>
                     names.Insert(0, Path.GetFileNameWithoutExtension(files[i]));
                 }
 
+                // The textures of the previous refresh are released before they are replaced.
+                if (_textures != null)
+                    foreach (Texture2D texture in _textures)
+                        DestroyImmediate(texture);
+
                 _names = names.ToArray();
                 _textures = list.ToArray();
             }

@@ -47,6 +47,7 @@ public class UpdateCheck : SingletonBase<UpdateCheck>
 			// exits.
 			proc.WaitForExit();
 			int result = proc.ExitCode;
+			proc.Dispose();
 			UnityEngine.Debug.Log("ExitCode : " + result);	
 			// The exit code is cast directly, so its values must match the order of
 			// UpdateCondition. A code outside that range leaves an unnamed value. If an exception

@@ -5,16 +5,17 @@ using System.Xml.Serialization;
 using System;
 using System.Xml;
 using System.Reflection;
+using System.Collections.Generic;
 
 public static class Util
 {
     /// <summary>
-    /// Overwrites fileName. Serializer errors are logged, not thrown, so a partial file can be left
-    /// behind.
+    /// Overwrites fileName once the object is serialized. Serializer errors are logged, not thrown,
+    /// and leave the file as it was.
     /// </summary>
     public static void SerializeObject(object obj, string fileName)
     {
-        using (FileStream fs = File.Open(fileName, FileMode.Create))
+        using (MemoryStream fs = new MemoryStream())
         using (StreamWriter sw = new StreamWriter(fs, Encoding.UTF8))
         {
             try
@@ -24,6 +25,8 @@ public static class Util
                 ns.Add("", "");
                 XmlSerializer bf = new XmlSerializer(obj.GetType());
                 bf.Serialize(sw, obj, ns);
+                sw.Flush();
+                File.WriteAllBytes(fileName, fs.ToArray());
             }
             catch (Exception e)
             {
@@ -125,7 +128,10 @@ public static class Util
         {
             object toret = Activator.CreateInstance(obj.GetType());
 
-            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            List<FieldInfo> fields = new List<FieldInfo>(type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance));
+            // Private fields of the base classes are not returned above, so they are added here.
+            for (Type baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                fields.AddRange(Array.FindAll(baseType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly), f => f.IsPrivate));
 
             foreach (FieldInfo field in fields)
             {

@@ -54,7 +54,7 @@ public class WMPlayer : SingletonBase<WMPlayer>
 						proc.Kill();
 					}
 				}
-				catch (System.InvalidOperationException e)
+				catch (System.Exception e)
 				{
 					System.Console.WriteLine(e);
 					continue;
@@ -69,6 +69,7 @@ public class WMPlayer : SingletonBase<WMPlayer>
 			if(!_wmPlayerProcess.HasExited)
 			{
 				_wmPlayerProcess.Kill();
+				_wmPlayerProcess.Dispose();
 				_wmPlayerProcess = null;
 			}
 		}

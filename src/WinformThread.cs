@@ -28,13 +28,20 @@ public class WinformThread
             Debug.Log(taskList.Count);
             try
             {
-                // Loop ends once Kill clears the flag; an exception from any task also ends it,
-                // since the catch is outside the loop.
+                // Loop ends once Kill clears the flag; an exception from a task is logged and the
+                // loop goes on.
                 while (_isPlayingOpenThread)
                 {
                     foreach (var task in taskList.Values)
                     {
-                        task.Process();
+                        try
+                        {
+                            task.Process();
+                        }
+                        catch (Exception ex)
+                        {
+                            Debug.LogException(ex);
+                        }
                     }
                     Thread.Sleep(50);
                 }
@@ -46,6 +53,8 @@ public class WinformThread
         };
         _dialogThead = new Thread(work);
         _dialogThead.IsBackground = true;
+        // WinForms dialogs and the clipboard need a single-threaded apartment.
+        _dialogThead.SetApartmentState(ApartmentState.STA);
 
         // Set before Start so the worker sees true on its first check and does not exit at once.
         _isPlayingOpenThread = true;

@@ -69,7 +69,7 @@ public class ConnectionTests : MainSceneTest
     }
 
     [Fact]
-    public void TheLinkStaysUpOverTabChanges()
+    public void TheLinkStaysUpOverTabChangesAndACancelledQuit()
     {
         PlayerPrefs.SetString("selected_port_name", "COM7");
         StartWithController();
@@ -83,6 +83,10 @@ public class ConnectionTests : MainSceneTest
         int polls = Polls;
         Assert.True(StepUntil(() => Polls >= polls + 2));
         Assert.DoesNotContain("UI Root/Windows/Progress/", Screen);
+        Assert.NotNull(BridgeTests.Get("poll"));
+
+        Type("quit");
+        Type("click UI Root/Windows/Confirm/Cancel");
         Assert.NotNull(BridgeTests.Get("poll"));
     }
 

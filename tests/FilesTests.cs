@@ -138,7 +138,6 @@ public class FilesTests : MainSceneTest
         Assert.Contains("label:\"From the recent list\"", Screen);
 
         Engine.Clear();
-        HomeWindow.jsonDict.Clear();
         Configuration.SetValue("Recent File 0", string.Empty);
         Configuration.SetValue("Recent File 1", string.Empty);
         StartMain();

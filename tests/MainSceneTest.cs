@@ -5,13 +5,6 @@ using UnityEngine;
 /// </summary>
 public abstract class MainSceneTest : SceneTest
 {
-    protected MainSceneTest()
-    {
-        // The data sets are kept in a static dictionary, which a second scene in one process
-        // would fill twice.
-        HomeWindow.jsonDict.Clear();
-    }
-
     protected static TaskEditor Editor { get { return (TaskEditor)GUIMainBase.Instance; } }
 
     protected static void StartMain()

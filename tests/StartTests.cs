@@ -41,10 +41,11 @@ public class StartTests : MainSceneTest
         Type("click UI Root/Windows/Controller/OK");
         Assert.Equal("2.0", TSKCommon.cm_version);
 
+        // The scene starts again in the same process: its data sets load again.
         Engine.Clear();
-        HomeWindow.jsonDict.Clear();
         StartMain();
         Assert.Equal("CAR_CONT", Editor.homeWindow.controllerWindow.controllerList.PickedItem.GetData<string>(0));
+        Assert.DoesNotContain("[Exception]", Logged);
     }
 
     [Fact]
