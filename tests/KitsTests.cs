@@ -34,14 +34,15 @@ public class KitsTests : MainSceneTest
             Scenes.Serialize(relative, "_style", UIStretch.Style.Both);
             relative.SetPercentValue(new Vector2(0.5f, 0.25f));
             // A clip with no style, a moved panel and a slider without a background.
-            clip = Scenes.Add<RelativeClipSize>(UIRootObject, "Clip").gameObject.AddComponent<UIPanel>();
+            RelativeClipSize clipSize = Scenes.Add<RelativeClipSize>(UIRootObject, "Clip");
+            clip = clipSize.gameObject.AddComponent<UIPanel>();
             clip.clipRange = new Vector4(0, 0, 300, 200);
             delta = Scenes.Add<RelativeDeltaClipSize>(UIRootObject, "Delta");
             delta.gameObject.AddComponent<UIPanel>();
             delta.transform.localPosition = new Vector3(0, 0, -5);
             delta.transformPoint = Scenes.Go(UIRootObject, "Point", 40, 30).transform;
-            Scenes.Add<RelativeSliderSize>(UIRootObject, "Slider");
-            foreach (RelativeBase part in new RelativeBase[] { clip.GetComponent<RelativeClipSize>(), delta, GameObject.Find("UI Root/Slider").GetComponent<RelativeSliderSize>() })
+            RelativeSliderSize slider = Scenes.Add<RelativeSliderSize>(UIRootObject, "Slider");
+            foreach (RelativeBase part in new RelativeBase[] { clipSize, delta, slider })
                 part.SetPercentValue(new Vector2(0.5f, 0.25f));
         });
         Step(3);
