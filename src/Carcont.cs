@@ -21,32 +21,32 @@ public static class Carcont
 
         // The header is split twice. The raw split keeps the still-escaped segments, which are
         // used as hashtable keys. The unescaped split is used for matching and parameter parsing.
-        string[] strArray = header.Split('/');
-        string[] list = Uri.UnescapeDataString(header).Split('/');
-        string[] arrParam = list[ScratchHttp.LAS_ID].Split('.');
+        string[] headers = header.Split('/');
+        string[] parameters = Uri.UnescapeDataString(header).Split('/');
+        string[] command = parameters[ScratchHttp.LAS_ID].Split('.');
 
         string hwLang = string.Empty;
         string itemidLang = string.Empty;
 
         // If the command id has too few dot-separated parts, both keys stay empty and the error is
-        // swallowed here. The V01 check below then indexes arrParam again and throws on its own.
+        // swallowed here. The V01 check below then indexes command again and throws on its own.
         try
         {
-            hwLang = arrParam[ScratchHttp.COMMAND_LANG] + "." + TSKCommon.platform + "." + arrParam[ScratchHttp.COMMAND_VER];
-            itemidLang = arrParam[ScratchHttp.COMMAND_LANG] + "." + arrParam[ScratchHttp.COMMAND_VER] + "." + arrParam[ScratchHttp.COMMAND_ID];
+            hwLang = command[ScratchHttp.COMMAND_LANG] + "." + TSKCommon.platform + "." + command[ScratchHttp.COMMAND_VER];
+            itemidLang = command[ScratchHttp.COMMAND_LANG] + "." + command[ScratchHttp.COMMAND_VER] + "." + command[ScratchHttp.COMMAND_ID];
         }
         catch (Exception) { }
 
-        if (arrParam[ScratchHttp.COMMAND_VER].Equals("V01"))
+        if (command[ScratchHttp.COMMAND_VER].Equals("V01"))
         {
-            if (arrParam[ScratchHttp.COMMAND_RW].ToLower().Equals("w"))
+            if (command[ScratchHttp.COMMAND_RW].ToLower().Equals("w"))
             {
-                if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.led"))
+                if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.led"))
                 {
                     // Menu lookups take the position of the chosen entry in the "ko.V01.onoff"
                     // menu, not the entry's text.
-                    int led0 = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.onoff"][list[ScratchHttp.LAS_PARAM_WRITE]].Index());
-                    int led1 = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.onoff"][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    int led0 = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.onoff"][parameters[ScratchHttp.LAS_PARAM_WRITE]].Index());
+                    int led1 = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.onoff"][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
                     long ledData = 0;
                     // The two LEDs are packed into one value: both on gives 9, only the first
                     // gives 8, only the second gives 1. Any other combination leaves 0, which
@@ -64,8 +64,8 @@ public static class Carcont
                         ledData = 1;
                     }
 
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -73,11 +73,11 @@ public static class Carcont
                         ret = ScratchHttp.writeDynamixel(length, startAddr, ledData);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.soundCount"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.soundCount"))
                 {
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -85,14 +85,14 @@ public static class Carcont
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.calibration"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.calibration"))
                 {
                     // The mode comes from the second write parameter, while the first parameter
                     // selects the position menu entry.
-                    long mode = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 1]);
-                    int mIdx = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.position"][list[ScratchHttp.LAS_PARAM_WRITE]].Index());
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    long mode = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
+                    int mIdx = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.position"][parameters[ScratchHttp.LAS_PARAM_WRITE]].Index());
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -103,11 +103,11 @@ public static class Carcont
                         ret = ScratchHttp.writeDynamixel(length, startAddr, mode);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.motorSpeed"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.motorSpeed"))
                 {
-                    int joint = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.position"][list[ScratchHttp.LAS_PARAM_WRITE]].Index());
-                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 2]);
+                    int joint = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.position"][parameters[ScratchHttp.LAS_PARAM_WRITE]].Index());
+                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 2]);
                     // Direction index 0 encodes speed in the upper half of the range. For example,
                     // speed 300 becomes 1324 and is capped at 2047. Any other direction caps at
                     // 1023.
@@ -120,8 +120,8 @@ public static class Carcont
                     {
                         if (value > 1023) value = 1023;
                     }
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -133,14 +133,14 @@ public static class Carcont
                     }
                 }
             }
-            else if (arrParam[ScratchHttp.COMMAND_RW].ToLower().Equals("r"))
+            else if (command[ScratchHttp.COMMAND_RW].ToLower().Equals("r"))
             {
-                if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controller"))
+                if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controller"))
                 {
                     // For this read the register key is the read parameter itself, and the result
                     // is stored under the escaped segment that follows it.
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_PARAM_READ]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         long result = -1;
@@ -149,15 +149,15 @@ public static class Carcont
                         ret = ScratchHttp.readDynamixel(length, startAddr, ref result);
                         // An existing key is overwritten, so repeated reads replace the value
                         // instead of throwing on Add.
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + 1]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + 1]] = result;
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + 1]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + 1]] = result;
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + 1], result);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + 1], result);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerIrSensor"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerIrSensor"))
                 {
-                    byte[] ret_read = new byte[(4)];
+                    byte[] ret_read = new byte[4];
                     // Reads four bytes from fixed address 91 rather than from the register table,
                     // giving two 16-bit words. The first word goes to the first key.
                     ret = ScratchHttp.readDynamixel(ret_read.Length, 91, ref ret_read);
@@ -168,13 +168,13 @@ public static class Carcont
 
                     for (int i = 0; i < ret_int.Length; i++)
                     {
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + i]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + i]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerTouchSensor"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerTouchSensor"))
                 {
                     byte[] ret_read = new byte[2];
                     // Reads two bytes from fixed address 69. The byte order is swapped, so the
@@ -187,10 +187,10 @@ public static class Carcont
 
                     for (int i = 0; i < ret_int.Length; i++)
                     {
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + i]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + i]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
                     }
                 }
             }

@@ -16,35 +16,35 @@ public static class Cm150
     {
         COMM_RESULT ret = COMM_RESULT.TX_ERROR;
 
-        string[] strArray = header.Split('/');
-        string[] list = Uri.UnescapeDataString(header).Split('/');
-        string[] arrParam = list[ScratchHttp.LAS_ID].Split('.');
+        string[] headers = header.Split('/');
+        string[] parameters = Uri.UnescapeDataString(header).Split('/');
+        string[] command = parameters[ScratchHttp.LAS_ID].Split('.');
 
         string hwLang = string.Empty;
         string itemidLang = string.Empty;
 
         try
         {
-            hwLang = arrParam[ScratchHttp.COMMAND_LANG] + "." + TSKCommon.platform + "." + arrParam[ScratchHttp.COMMAND_VER];
-            itemidLang = arrParam[ScratchHttp.COMMAND_LANG] + "." + arrParam[ScratchHttp.COMMAND_VER] + "." + arrParam[ScratchHttp.COMMAND_ID];
+            hwLang = command[ScratchHttp.COMMAND_LANG] + "." + TSKCommon.platform + "." + command[ScratchHttp.COMMAND_VER];
+            itemidLang = command[ScratchHttp.COMMAND_LANG] + "." + command[ScratchHttp.COMMAND_VER] + "." + command[ScratchHttp.COMMAND_ID];
         }
         catch (Exception) { }
 
-        if (arrParam[ScratchHttp.COMMAND_VER].Equals("V01"))
+        if (command[ScratchHttp.COMMAND_VER].Equals("V01"))
         {
-            if (arrParam[ScratchHttp.COMMAND_RW].ToLower().Equals("w"))
+            if (command[ScratchHttp.COMMAND_RW].ToLower().Equals("w"))
             {
-                if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.buzzerIndex"))
+                if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.buzzerIndex"))
                 {
                     // The second parameter is scaled by ten and truncated. For example, 1.25
                     // becomes 12.
-                    int value = (int)(Convert.ToDouble(list[ScratchHttp.LAS_PARAM_WRITE + 1]) * 10);
-                    long tmp = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][list[ScratchHttp.LAS_PARAM_WRITE]].Index());
+                    int value = (int)(Convert.ToDouble(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]) * 10);
+                    long tmp = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][parameters[ScratchHttp.LAS_PARAM_WRITE]].Index());
 
                     // The itemidx entry holds two register keys separated by a dot. The first
                     // receives the scaled value and the second receives the menu index.
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -53,8 +53,8 @@ public static class Cm150
 
                         // The second register is only written if the first register node was
                         // found.
-                        strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
-                        node = HWProperty.getCMSingleNode("itemidx", strI);
+                        itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
+                        node = HWProperty.getCMSingleNode("itemidx", itemId);
                         if (node != null)
                         {
                             // Waits 50 ms between the two writes of the pair.
@@ -65,23 +65,23 @@ public static class Cm150
                         }
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.buzzerMelody"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.buzzerMelody"))
                 {
                     // Writes 255 to the first register of the pair, then the melody number to the
                     // second.
                     int value = 255;
-                    long tmp = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
+                    long tmp = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
 
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
                         int startAddr = int.Parse(node.Attributes.GetNamedItem("address").InnerText);
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
 
-                        strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
-                        node = HWProperty.getCMSingleNode("itemidx", strI);
+                        itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
+                        node = HWProperty.getCMSingleNode("itemidx", itemId);
                         if (node != null)
                         {
                             System.Threading.Thread.Sleep(50);
@@ -91,11 +91,11 @@ public static class Cm150
                         }
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.soundCount"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.soundCount"))
                 {
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -103,12 +103,12 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.motorSpeed"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.motorSpeed"))
                 {
                     // The joint is parsed as a number from the command, not taken from a menu.
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 2]);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 2]);
                     // Same direction encoding as the other controller. For example, direction 0
                     // with speed 500 gives 1524.
                     if (mDirection == 0)
@@ -120,8 +120,8 @@ public static class Cm150
                     {
                         if (value > 1023) value = 1023;
                     }
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -132,12 +132,12 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoDriveMode"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoDriveMode"))
                 {
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long value = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    long value = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -146,12 +146,12 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoSpeed"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoSpeed"))
                 {
 
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 2]);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    int mDirection = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"]["ko.V01.motorDirection"][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 2]);
                     if (mDirection == 0)
                     {
                         value += 1024;
@@ -161,8 +161,8 @@ public static class Cm150
                     {
                         if (value > 1023) value = 1023;
                     }
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -171,17 +171,17 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoPosition"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.servoPosition"))
                 {
 
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 1]);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
                     // Only an upper cap of 1023 is applied. Negative values pass through
                     // unchanged.
                     if (value > 1023) value = 1023;
 
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -190,13 +190,13 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.LEDModule"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.LEDModule"))
                 {
 
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long value = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][list[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    long value = Convert.ToInt16(HomeWindow.jsonDict[hwLang]["menus"][itemidLang][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -205,14 +205,14 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.userDevice"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.userDevice"))
                 {
 
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long value = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE + 1]);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
 
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_ID]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
@@ -221,13 +221,13 @@ public static class Cm150
                         ret = ScratchHttp.writeDynamixel(length, startAddr, value);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("w.ko.V01.controllerAddress"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.controllerAddress"))
                 {
 
                     // Raw register write. The address and value come directly from the command;
                     // the address is parsed as Int16 and the value as Int64.
-                    int startAddr = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_WRITE]);
-                    long rw_data = Convert.ToInt64(list[ScratchHttp.LAS_PARAM_WRITE+1]);
+                    int startAddr = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
+                    long rw_data = Convert.ToInt64(parameters[ScratchHttp.LAS_PARAM_WRITE+1]);
                     int length =1;
 
                     // The write width is picked from the magnitude: over 0xFFFF uses 4 bytes, over
@@ -238,31 +238,31 @@ public static class Cm150
                     ret = ScratchHttp.writeDynamixel(length, startAddr, rw_data);
                 }
             }
-            else if (arrParam[ScratchHttp.COMMAND_RW].ToLower().Equals("r"))
+            else if (command[ScratchHttp.COMMAND_RW].ToLower().Equals("r"))
             {
-                if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controller"))
+                if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controller"))
                 {
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_PARAM_READ]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         long result = -1;
                         int length = int.Parse(node.Attributes.GetNamedItem("length").InnerText);
                         int startAddr = int.Parse(node.Attributes.GetNamedItem("address").InnerText);
                         ret = ScratchHttp.readDynamixel(length, startAddr, ref result);
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + 1]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + 1]] = result;
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + 1]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + 1]] = result;
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + 1], result);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + 1], result);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.aux34"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.aux34"))
                 {
                     // The first read parameter is the one-based port, the second is the register
                     // key, and the third escaped segment names the result.
-                    int joint = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_READ]);
-                    string strI = HomeWindow.jsonDict[hwLang]["itemidx"][list[ScratchHttp.LAS_PARAM_READ + 1]].ToString();
-                    XmlNode node = HWProperty.getCMSingleNode("itemidx", strI);
+                    int joint = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_READ]);
+                    string itemId = HomeWindow.jsonDict[hwLang]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ + 1]].ToString();
+                    XmlNode node = HWProperty.getCMSingleNode("itemidx", itemId);
                     if (node != null)
                     {
                         long ret_aux = -1;
@@ -270,18 +270,18 @@ public static class Cm150
                         int startAddr = int.Parse(node.Attributes.GetNamedItem("address").InnerText);
                         startAddr += (joint - 1) * length;
                         ret = ScratchHttp.readDynamixel(length, startAddr, ref ret_aux);
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + 2]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + 2]] = ret_aux;
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + 2]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + 2]] = ret_aux;
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + 2], ret_aux);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + 2], ret_aux);
                     }
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerAddress"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerAddress"))
                 {
                     
                     long ret_cAddr = -1;
-                    int startAddr = Convert.ToInt16(list[ScratchHttp.LAS_PARAM_READ]);
-                    string length_string = list[ScratchHttp.LAS_PARAM_READ+1];
+                    int startAddr = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_READ]);
+                    string length_string = parameters[ScratchHttp.LAS_PARAM_READ+1];
                     int length = 1;
                     // The size word must match exactly, "WORD" or "DWORD". Any other text reads a
                     // single byte.
@@ -292,14 +292,14 @@ public static class Cm150
                     // The result stays -1 only if the read leaves it untouched. The status is
                     // reported separately through ret.
                     ret = ScratchHttp.readDynamixel(length, startAddr, ref ret_cAddr);
-                    if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + 2]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + 2]] = ret_cAddr;
+                    if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + 2]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + 2]] = ret_cAddr;
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + 2], ret_cAddr);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + 2], ret_cAddr);
                 }
-                else if (list[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerIrSensor"))
+                else if (parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controllerIrSensor"))
                 {
-                    byte[] ret_read = new byte[(4)];
+                    byte[] ret_read = new byte[4];
                     ret = ScratchHttp.readDynamixel(ret_read.Length, 91, ref ret_read);
                     int[] ret_int = new int[2];
 
@@ -310,10 +310,10 @@ public static class Cm150
 
                     for (int i = 0; i < ret_int.Length; i++)
                     {
-                        if (hashtable.ContainsKey(strArray[ScratchHttp.LAS_PARAM_READ + i]) == true)
-                            hashtable[strArray[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
+                        if (hashtable.ContainsKey(headers[ScratchHttp.LAS_PARAM_READ + i]) == true)
+                            hashtable[headers[ScratchHttp.LAS_PARAM_READ + i]] = ret_int[i];
                         else
-                            hashtable.Add(strArray[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
+                            hashtable.Add(headers[ScratchHttp.LAS_PARAM_READ + i], ret_int[i]);
                     }
                 }
             }

@@ -38,9 +38,9 @@ public static class OpenCM70 {
 					int value = (int)(Convert.ToDouble(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]) * 10);
 					long  pitch = Convert.ToInt16( HomeWindow.jsonDict[hwVersion]["menus"][itemidx][parameters[ScratchHttp.LAS_PARAM_WRITE]].Index());
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -49,9 +49,9 @@ public static class OpenCM70 {
 
 						
 					
-						bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
+						itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
 					
-						controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+						controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 						if(controlItem != null){
 							Thread.Sleep(50);
@@ -72,17 +72,17 @@ public static class OpenCM70 {
 					int value = 255;
 					long  note = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);		//1 ~ 8
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[0];
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
 						int address = int.Parse(controlItem.Attributes.GetNamedItem("address").InnerText);
 						result = ScratchHttp.writeDynamixel(length, address, value);
 
-						bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
-						controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+						itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString().Split('.')[1];
+						controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 						if(controlItem != null){
 							Thread.Sleep(50);
@@ -99,9 +99,9 @@ public static class OpenCM70 {
 				else if(parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.soundCount")){
 					long playCount = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -144,9 +144,9 @@ public static class OpenCM70 {
 					long mode    = Convert.ToInt16( HomeWindow.jsonDict[hwVersion]["menus"][itemidx][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
 
 					
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -172,9 +172,9 @@ public static class OpenCM70 {
 						if(value > 1023) value = 1023;	//			0 ~ 1023
 					}
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -193,9 +193,9 @@ public static class OpenCM70 {
 					long value  = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
 					if(value > 1023) value = 1023;	//			0 ~ 1023
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -212,9 +212,9 @@ public static class OpenCM70 {
 					long mode    = Convert.ToInt16( HomeWindow.jsonDict[hwVersion]["menus"][itemidx][parameters[ScratchHttp.LAS_PARAM_WRITE + 1]].Index());
 
 					
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -232,9 +232,9 @@ public static class OpenCM70 {
 					int index   = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);	//장치 인덱스
 					long value = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE + 1]);
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -273,9 +273,9 @@ public static class OpenCM70 {
 					int value = parameters[ScratchHttp.LAS_PARAM_WRITE + 1].Equals("ON")?1:0;		
 
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -301,9 +301,9 @@ public static class OpenCM70 {
 				else if(parameters[ScratchHttp.LAS_ID].Equals("w.ko.V01.playMotion")){
 					long value  = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_WRITE]);
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_ID]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 
 					if(controlItem != null){
 						int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
@@ -317,8 +317,8 @@ public static class OpenCM70 {
 				//r ko V01 controller I 버튼스위치 B,U,D,L,R,Enter,Esc,F1,F2,F3,F5 0:pressed,1:released
 				if(parameters[ScratchHttp.LAS_ID].Equals("r.ko.V01.controller")){
 					
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ]].ToString();
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ]].ToString();
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 					
 					if(controlItem != null){
 						long pValue = -1;
@@ -341,9 +341,9 @@ public static class OpenCM70 {
 
 					int index   = Convert.ToInt16(parameters[ScratchHttp.LAS_PARAM_READ]);	//보조 포트 인덱스
 
-					string bgChild = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ + 1]].ToString();
+					string itemId = HomeWindow.jsonDict[hwVersion]["itemidx"][parameters[ScratchHttp.LAS_PARAM_READ + 1]].ToString();
 
-					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", bgChild);
+					XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemId);
 					
 					if(controlItem != null){
 						long pValue = -1;
