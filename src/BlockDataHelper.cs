@@ -51,7 +51,7 @@ public class BlockDataHelper : SingletonBase<BlockDataHelper>
 
         foreach (var lang in languageCode)
         {
-            BlockDataSet set = new BlockDataSet(lang.ToString());
+            BlockDataSet set = new BlockDataSet(lang);
 
             UpdateBlockDATA(set);
 

@@ -126,8 +126,7 @@ public class CommunicationWindow : MainWindowBase
             else
             {
                 Debug.Log("CHECK");
-                bool check = SerialPortCTRL.CheckAlive();
-				if(!check)
+				if(!SerialPortCTRL.CheckAlive())
 				{
 					State = ConnectState.Loss;
 					yield return GUIMain.StartCoroutine(_DisconnectPortAsync());
@@ -139,19 +138,19 @@ public class CommunicationWindow : MainWindowBase
 
     private void _ChangePort()
     {
-        string ret;
-        if (portListWindow.portList.PickedItems.Count != 1) ret = string.Empty;
-        else                                                ret = portListWindow.portList.PickedItem.GetData<string>(1);
-        portListButton.label.text = string.IsNullOrEmpty(ret)? "-" : ret;
+        string portName;
+        if (portListWindow.portList.PickedItems.Count != 1) portName = string.Empty;
+        else                                                portName = portListWindow.portList.PickedItem.GetData<string>(1);
+        portListButton.label.text = string.IsNullOrEmpty(portName)? "-" : portName;
 
         // Switching ports while one is open disconnects it. The monitor loop then connects to the
         // new port.
-        if (SelectedPortName != ret && SerialPortCTRL.IsOpen)
+        if (SelectedPortName != portName && SerialPortCTRL.IsOpen)
         {
             GUIMain.StartCoroutine(_DisconnectPortAsync());
         }
 
-        SelectedPortName = ret;
+        SelectedPortName = portName;
     }
 
     private IEnumerator _ConnectPortAsync()
@@ -170,7 +169,7 @@ public class CommunicationWindow : MainWindowBase
             {
                 // The "\\.\" prefix is the Windows device path form, which allows COM port numbers
                 // above 9.
-                connected = SerialPortCTRL.openPort(@"\\.\" + SelectedPortName);
+                connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
             }
             catch (Exception e)
             {
@@ -197,7 +196,7 @@ public class CommunicationWindow : MainWindowBase
             State = ConnectState.Connected;
             // A successful connection always switches to 57600 baud and the packet protocol,
             // whatever controller version is set.
-            SerialPortCTRL.ChangeBaudrate(57600);
+            SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
             Debug.Log("..... CommunicationWindow : " + SerialPortCTRL._port.BaudRate);
             TaskCommanderBase.Current = TaskPacketCommander.Instance;
             TaskCommanderBase.Current.Initialize(TaskCommanderType.NewStyle_Packet, null);
@@ -214,7 +213,7 @@ public class CommunicationWindow : MainWindowBase
 
         State = ConnectState.Disconnecting;
         bool threadIsDone = false;
-        Thread thread = new Thread((() =>
+        Thread thread = new Thread(() =>
         {
             try
             {
@@ -225,7 +224,7 @@ public class CommunicationWindow : MainWindowBase
                 Debug.LogWarning(e);
             }
             threadIsDone = true;
-        }));
+        });
         thread.IsBackground = true;
         thread.Start();
         while (!threadIsDone) yield return null;

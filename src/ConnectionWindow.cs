@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
+using TaldeNex;
 
 /// <summary>
 /// Opens and closes the serial port on worker threads and polls the board from a coroutine,
@@ -54,7 +55,7 @@ public class ConnectionWindow : MainWindowBase
     {
         portListWindow.RefreshEnabledPort(true);
 
-        var portName = PlayerPrefs.GetString("selected_port_name", null);
+        var portName = PlayerPrefs.GetString(BLOCK.PREFS.SELECTED_PORT_NAME, null);
         // The key is missing on first run, so the port is taken from the list selection instead.
         if(portName == null)
         {
@@ -67,7 +68,7 @@ public class ConnectionWindow : MainWindowBase
         }
 
         // Bluetooth ports get their own write-status timeout; every other type uses 1.
-        if("Bluetooth Serial Port".Equals(PlayerPrefs.GetString("port_type", "none")))
+        if(PlatformPluginsManager.DEVICE.BLUETOOTH_SERIAL_PORT.Equals(PlayerPrefs.GetString(BLOCK.PREFS.PORT_TYPE, "none")))
         {
             SerialPortCTRL.timeoutWriteStatus = SerialPortCTRL.TIMEOUT_WRITE_STATUS_BT;
         }
@@ -154,18 +155,18 @@ public class ConnectionWindow : MainWindowBase
     
     void _ChangePort()
     {
-        string pn;
+        string portName;
         // Exactly one picked row is needed; otherwise the port becomes empty and the label shows
         // "-".
         if(portListWindow.portList.PickedItems.Count == 1)
         {
             // Column 1 holds the port name, column 0 the port type.
-            pn = portListWindow.portList.PickedItem.GetData<string>(1);
+            portName = portListWindow.portList.PickedItem.GetData<string>(1);
             var type = portListWindow.portList.PickedItem.GetData<string>(0);
 
-            PlayerPrefs.SetString("port_type", type);
+            PlayerPrefs.SetString(BLOCK.PREFS.PORT_TYPE, type);
 
-            if("Bluetooth Serial Port".Equals(type))
+            if(PlatformPluginsManager.DEVICE.BLUETOOTH_SERIAL_PORT.Equals(type))
             {
                 SerialPortCTRL.timeoutWriteStatus = SerialPortCTRL.TIMEOUT_WRITE_STATUS_BT;
             }
@@ -176,12 +177,12 @@ public class ConnectionWindow : MainWindowBase
         }
         else
         {
-            pn = string.Empty;
+            portName = string.Empty;
         }
-        portListButton.label.text = string.IsNullOrEmpty(pn) ? "-" : pn;
-        SelectedPortName = pn;
+        portListButton.label.text = string.IsNullOrEmpty(portName) ? "-" : portName;
+        SelectedPortName = portName;
 
-        PlayerPrefs.SetString("selected_port_name", SelectedPortName);
+        PlayerPrefs.SetString(BLOCK.PREFS.SELECTED_PORT_NAME, SelectedPortName);
     }
     
     private IEnumerator MonitorConnection()
@@ -224,19 +225,19 @@ public class ConnectionWindow : MainWindowBase
                     // used, only whether the transfer succeeded.
                     if(TSKCommon.platform.Equals("CAR_CONT"))
                     {
-                        result = DynamixelCTRL.readByte(200, 69, ref value);
+                        result = DynamixelCTRL.readByte(TaskCommanderBase.ID_Controller, 69, ref value);
                     }
                     else if(TSKCommon.platform.Equals("CM-150"))
                     {
-                        result = DynamixelCTRL.readByte(200, 0, ref value);
+                        result = DynamixelCTRL.readByte(TaskCommanderBase.ID_Controller, 0, ref value);
                     }
                     else if(TSKCommon.platform.Equals("OpenCM7.0"))
                     {
-                        result = DynamixelCTRL.readByte(200, 0, ref value);
+                        result = DynamixelCTRL.readByte(TaskCommanderBase.ID_Controller, 0, ref value);
                     }
                     else
                     {
-                        result = DynamixelCTRL.readByte(200, 0, ref value);
+                        result = DynamixelCTRL.readByte(TaskCommanderBase.ID_Controller, 0, ref value);
                     }
 
                     // Any success resets the count, so only an unbroken run of failures
@@ -286,7 +287,7 @@ public class ConnectionWindow : MainWindowBase
                 {
                     // Opening runs off the main thread so a slow open does not freeze the UI; the
                     // prefix makes it a Win32 device path.
-                    connected = SerialPortCTRL.openPort("\\\\.\\" + SelectedPortName);
+                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
                 }
                 catch (System.Exception e)
                 {
@@ -326,7 +327,7 @@ public class ConnectionWindow : MainWindowBase
         {
             State = ConnectState.Connected;
             // The port is switched to 57600 baud before the bridge server starts using it.
-            SerialPortCTRL.ChangeBaudrate(57600);
+            SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
             Debug.Log("..... ConnectionWindows : " + SerialPortCTRL._port.BaudRate);
 
             new Thread(new ThreadStart(() => 
@@ -407,7 +408,7 @@ public class ConnectionWindow : MainWindowBase
             () => {
                 try
                 {
-                    connected = SerialPortCTRL.openPort("\\\\.\\" + SelectedPortName);
+                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
                 }
                 catch (System.Exception e)
                 {

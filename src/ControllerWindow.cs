@@ -63,7 +63,7 @@ public class ControllerWindow : SubWindowBase
 		{
 			// Only the stored value "1.0" picks the first button; anything else, including none,
 			// picks the second.
-			var firmware = "1.0" == PlayerPrefs.GetString("firmware_version", null) ? 0 : 1;
+			var firmware = "1.0" == PlayerPrefs.GetString(BLOCK.PREFS.FIRMWARE_VERSION, null) ? 0 : 1;
 			if(firmwareButtons.Length < 1) { }
 			else
 			{
@@ -93,30 +93,30 @@ public class ControllerWindow : SubWindowBase
 	void DrawControllerList()
 	{
 		controllerList.Clear();
-        List<HWProperty.ControllerListItem> ControllerList = null;
+        List<HWProperty.ControllerListItem> controllers = null;
         
         if(firmwareButtons.Length < 1)
         {
-            ControllerList = HWProperty.cm_2_0_list;
+            controllers = HWProperty.cm_2_0_list;
         }
         else
         {
-            ControllerList = firmwareButtons[0].IsChecked ? HWProperty.cm_1_0_list : HWProperty.cm_2_0_list;
+            controllers = firmwareButtons[0].IsChecked ? HWProperty.cm_1_0_list : HWProperty.cm_2_0_list;
         }
 		
         var forSelectIndex = 0;
         // Restores the last controller; if it is not in this list, the first one is picked.
-        TSKCommon.platform = PlayerPrefs.GetString("controller_name", null);
-		for (int i = 0; i < ControllerList.Count; i++)
+        TSKCommon.platform = PlayerPrefs.GetString(BLOCK.PREFS.CONTROLLER_NAME, null);
+		for (int i = 0; i < controllers.Count; i++)
 		{
 			var data = new DataListItem((int)Controller.Count);
-			data.attributes[(int)Controller.Name] = ControllerList[i].name;
-			data.attributes[(int)Controller.Product] = ControllerList[i].product;
+			data.attributes[(int)Controller.Name] = controllers[i].name;
+			data.attributes[(int)Controller.Product] = controllers[i].product;
 			
 			controllerList.AddItem();
             controllerList.Bind(i, data);
 
-            if(ControllerList[i].name == TSKCommon.platform)
+            if(controllers[i].name == TSKCommon.platform)
             {
                 forSelectIndex = i;
             }
@@ -130,7 +130,7 @@ public class ControllerWindow : SubWindowBase
 	void HandleToggleButtons(UIToggleButton onClickButton)
 	{
 		// The button label text is the stored version string.
-		PlayerPrefs.SetString("firmware_version", onClickButton.label.text);
+		PlayerPrefs.SetString(BLOCK.PREFS.FIRMWARE_VERSION, onClickButton.label.text);
 		TSKCommon.cm_version = onClickButton.label.text;
 		if(firmwareButtons.Length < 1) { }
 		else
@@ -154,7 +154,7 @@ public class ControllerWindow : SubWindowBase
 
 		var controllerName = this.controllerList.PickedItem.GetData<string>((int)Controller.Name);
 		TSKCommon.platform = controllerName;
-		PlayerPrefs.SetString("controller_name", controllerName);
+		PlayerPrefs.SetString(BLOCK.PREFS.CONTROLLER_NAME, controllerName);
 
 		var texture = SingletonBase<TextureResources>.Instance.GetImage(controllerName);
 		if (texture != null && preview != null) 

@@ -245,13 +245,13 @@ public class HWProperty
 		for (int i=0; i<cm_1_0_list.Count; i++) {
             // The controller name from list.ini becomes the file name, so a name listed twice
             // under one version makes the Add below throw.
-            string text = System.IO.Path.Combine(ControllerPath, "Controltable/1.0/" + cm_1_0_list[i].name + ".xml");
-			doc = getDocumentFromAsset(text);
+            string tablePath = System.IO.Path.Combine(ControllerPath, "Controltable/1.0/" + cm_1_0_list[i].name + ".xml");
+			doc = getDocumentFromAsset(tablePath);
 			cm_1_0_documents.Add (cm_1_0_list[i].name, doc);
 		}		
 		for (int i=0; i<cm_2_0_list.Count; i++) {
-            string text = System.IO.Path.Combine(ControllerPath, "Controltable/2.0/" + cm_2_0_list[i].name + ".xml");
-			doc = getDocumentFromAsset ( text );
+            string tablePath = System.IO.Path.Combine(ControllerPath, "Controltable/2.0/" + cm_2_0_list[i].name + ".xml");
+			doc = getDocumentFromAsset ( tablePath );
 			cm_2_0_documents.Add (cm_2_0_list[i].name, doc);
 		}		
 

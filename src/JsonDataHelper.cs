@@ -51,7 +51,7 @@ public class JsonDataHelper : SingletonBase<JsonDataHelper>
 
         foreach (var lang in languageCode)
         {
-            JsonDataSet set = new JsonDataSet(lang.ToString());
+            JsonDataSet set = new JsonDataSet(lang);
 
             UpdateJsonDATA(set);
 

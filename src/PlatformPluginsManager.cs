@@ -99,7 +99,7 @@ public class PlatformPluginsManager : SingletonBase<PlatformPluginsManager>
             string[] tempPorts = SerialPort.GetPortNames();
             for (int i = 0; i < tempPorts.Length; i++)
             {
-                result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("Serial Port"), tempPorts[i].Replace(portPrefix, string.Empty)));
+                result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.SERIAL_PORT), tempPorts[i].Replace(portPrefix, string.Empty)));
             }
 
             if (result.Count == 0)
@@ -120,7 +120,7 @@ public class PlatformPluginsManager : SingletonBase<PlatformPluginsManager>
                         continue;
                     }
 
-                    result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("Serial Port"), getFiles[i].Replace(portPrefix, string.Empty)));
+                    result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.SERIAL_PORT), getFiles[i].Replace(portPrefix, string.Empty)));
                 }
             }
         }
@@ -143,23 +143,23 @@ public class PlatformPluginsManager : SingletonBase<PlatformPluginsManager>
                     if (node.EnumeratorName == Win32.FtdiEnumeratorName)
                     {
                         // Usb Serial Port
-                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("USB Serial Port"), node.FriendlyName.Split('(', ')')[1]));
+                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.USB_SERIAL_PORT), node.FriendlyName.Split('(', ')')[1]));
                     }
                     else if (node.EnumeratorName == Win32.BtEnumeratorName)
                     {
                         // Bluetooth Serial Port
-                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("Bluetooth Serial Port"), node.FriendlyName.Split('(', ')')[1]));
+                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.BLUETOOTH_SERIAL_PORT), node.FriendlyName.Split('(', ')')[1]));
                     }
                     else if (node.EnumeratorName == Win32.UsbEnumeratorName && node.HardwareID.Contains("VID_FFF1"))
                     {
-                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("NORSALIO Virtual COM Port"), node.FriendlyName.Split('(', ')')[1]));
+                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.MICRO_USB_PORT), node.FriendlyName.Split('(', ')')[1]));
                     }
                     else
                     {
                         // Unrecognised enumerators are still listed, but a warning records their
                         // details.
                         Debug.LogWarning("UNKNOWN DEVICE : " + node.EnumeratorName + ":" + node.FriendlyName + ":" + node.HardwareID);
-                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("Unknown Serial Port"), node.FriendlyName.Split('(', ')')[1]));
+                        result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.UNKNOWN_SERIAL_PORT), node.FriendlyName.Split('(', ')')[1]));
                     }
                 }
                 catch (Exception)
@@ -177,7 +177,7 @@ public class PlatformPluginsManager : SingletonBase<PlatformPluginsManager>
                 string[] tempPorts = SerialPort.GetPortNames();
                 for (int i = 0; i < tempPorts.Length; i++)
                 {
-                    result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get("Serial Port"), tempPorts[i]));
+                    result.Add(string.Format("{0}\n{1}", SingletonBase<Localization>.Instance.Get(DEVICE.SERIAL_PORT), tempPorts[i]));
                 }
             }
         }

@@ -56,7 +56,7 @@ public class PortListWindow : SubWindowBase
 
         // The port saved under "selected_port_name" is preselected. If it is absent or not found,
         // the first row is picked instead.
-        string selectPort = PlayerPrefs.GetString("selected_port_name", null);
+        string selectPort = PlayerPrefs.GetString(BLOCK.PREFS.SELECTED_PORT_NAME, null);
         foreach (UIItemBase item in portList.items)
         {
             if (item.GetData<string>(1) == selectPort)
@@ -115,8 +115,7 @@ public class PortListWindow : SubWindowBase
         }
 
         string[] ports = portList.GetColumns<string>(1);
-        int index = -1;
-        index = System.Array.IndexOf(ports, portName);
+        int index = System.Array.IndexOf(ports, portName);
 
         // If the found port is not in the list, the index is -1.
         portList.Pick(index, SelectedState.Selected1);

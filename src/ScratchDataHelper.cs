@@ -84,7 +84,7 @@ public class ScratchDataHelper : SingletonBase<ScratchDataHelper>
 
         foreach (var lang in languageCode) 
         {
-            ScratchDataSet set = new ScratchDataSet(lang.ToString());
+            ScratchDataSet set = new ScratchDataSet(lang);
 
             UpdateScratchDATA(set);
 

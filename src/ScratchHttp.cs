@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Collections;
+using TaldeNex;
 
 public static class ScratchHttp
 {
@@ -65,8 +66,6 @@ public static class ScratchHttp
             server.Start();
 
 
-            Int32 counter = 0;
-
 			// Reset All
 			resetAll();
 
@@ -77,7 +76,6 @@ public static class ScratchHttp
 					client.Close();
 
                 client = server.AcceptTcpClient();
-                ++counter;
 
                 stream = client.GetStream();
                 handleRequest();
@@ -317,15 +315,15 @@ public static class ScratchHttp
           
         if(length == 1)
         {
-            result = DynamixelCTRL.writeByte(200, address, value);
+            result = DynamixelCTRL.writeByte(TaskCommanderBase.ID_Controller, address, value);
         }   
         else if(length == 2)
         {
-            result = DynamixelCTRL.writeWord(200, address, value);
+            result = DynamixelCTRL.writeWord(TaskCommanderBase.ID_Controller, address, value);
         }
         else if(length == 4)
         {
-            result = DynamixelCTRL.writeDWord(200, address, value);
+            result = DynamixelCTRL.writeDWord(TaskCommanderBase.ID_Controller, address, value);
         }
 
         return result;
@@ -337,15 +335,15 @@ public static class ScratchHttp
         
         if (length == 1)
         {
-            result = DynamixelCTRL.readByte(200, address, ref value);
+            result = DynamixelCTRL.readByte(TaskCommanderBase.ID_Controller, address, ref value);
         }
         else if (length == 2)
         {
-            result = DynamixelCTRL.readWord(200, address, ref value);
+            result = DynamixelCTRL.readWord(TaskCommanderBase.ID_Controller, address, ref value);
         }
         else if (length == 4)
         {
-            result = DynamixelCTRL.readDWord(200, address, ref value);
+            result = DynamixelCTRL.readDWord(TaskCommanderBase.ID_Controller, address, ref value);
         }
 
         return result;
@@ -353,11 +351,7 @@ public static class ScratchHttp
 
 	public static COMM_RESULT readDynamixel(int length, int address, ref byte[] data)
 	{
-		COMM_RESULT result = COMM_RESULT.TX_ERROR;
-		
-		result = DynamixelCTRL.read(200, address, length, ref data);
-
-		return result;
+		return DynamixelCTRL.read(TaskCommanderBase.ID_Controller, address, length, ref data);
 	}
 
     private static void sendResponse(String s)

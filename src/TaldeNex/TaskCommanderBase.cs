@@ -110,7 +110,7 @@ namespace TaldeNex
                         Debug.Log("searching " + portNames[ix]);
                         // Runs the open on a worker thread so a port that hangs on open does not
                         // freeze frames; the coroutine polls the flag each frame.
-                        portIsAvailable = SerialPortCTRL.openPort(@"\\.\" + portNames[ix]);
+                        portIsAvailable = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + portNames[ix]);
                     }
                     catch (Exception e)
                     {
@@ -145,7 +145,7 @@ namespace TaldeNex
         }
 
         /// <summary>
-        /// Not read by the shown code; the probes change baud rate with literal values.
+        /// Not read anywhere; the probes set their baud rates themselves.
         /// </summary>
         public static int[] BAUD_RATES = new int[] { 1000000, 57600 };
 
@@ -178,8 +178,6 @@ namespace TaldeNex
             }
             else
             {
-                // Unused value, because the throw right after it leaves the method.
-                downloadAddress = -1;
                 throw new KeyNotFoundException("해당 제어기의 다운로드 어드레스를 찾을 수 없습니다. " + controllerName);
             }
             Debug.Log("Download Address : " + controllerName + ":" + string.Format("{0:x}", downloadAddress));

@@ -63,15 +63,13 @@ namespace TaldeNex
                 SerialPortCTRL.ReadTimeout = 500;
                 // Only works when the caller has reopened the port, because the search coroutine
                 // closes it when it ends.
-                SerialPortCTRL.ChangeBaudrate(57600);
+                SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
                 SerialPortCTRL.ReadExisting();
 
                 for (int ix = 0; ix < 5; ix++)
                 {
-                    byte[] rxPacket = new byte[14];
-
                     SerialPortCTRL.Write(ping, 200);
-                    rxPacket = SerialPortCTRL.ReadByteExisting();
+                    byte[] rxPacket = SerialPortCTRL.ReadByteExisting();
                     Debug.Log("# 57600 rxPacket Length : " + rxPacket.Length);
 
                     // Stops 13 bytes short of the end, so a whole 14-byte reply follows each header
@@ -86,7 +84,7 @@ namespace TaldeNex
                             // The model number is little endian in bytes 9 to 10 of the reply;
                             // byte 11 is the firmware number.
                             int model = pingResult[9] | (pingResult[10] << 8);
-                            FirmwareVersion = ((int)pingResult[11]).ToString();
+                            FirmwareVersion = pingResult[11].ToString();
 
                             Debug.Log("Platform : " + _downloadPlatform + "vs. Model : " + model + ", Firmware : " + FirmwareVersion);
 
@@ -116,10 +114,8 @@ namespace TaldeNex
                     SerialPortCTRL.ReadExisting();
                     for (int ix = 0; ix < 5; ix++)
                     {
-                        byte[] rxPacket = new byte[14];
-
                         SerialPortCTRL.Write(ping, 200);
-                        rxPacket = SerialPortCTRL.ReadByteExisting();
+                        byte[] rxPacket = SerialPortCTRL.ReadByteExisting();
                         Debug.Log("# 1900 rxPacket Length : " + rxPacket.Length);
 
                         for (int jx = 0; jx < rxPacket.Length - 13; jx++)
@@ -130,7 +126,7 @@ namespace TaldeNex
                                 Array.Copy(rxPacket, jx, pingResult, 0, pingResult.Length);
 
                                 int model = pingResult[9] | (pingResult[10] << 8);
-                                FirmwareVersion = ((int)pingResult[11]).ToString();
+                                FirmwareVersion = pingResult[11].ToString();
 
                                 Debug.Log("Platform : " + _downloadPlatform + "vs. Model : " + model + ", Firmware : " + FirmwareVersion);
 
@@ -190,7 +186,7 @@ namespace TaldeNex
 
             // Moves back to 57600 after the bootloader packet, in case the controller was found at
             // 1900 baud.
-            SerialPortCTRL.ChangeBaudrate(57600);
+            SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
 
             Thread.Sleep(500);
 

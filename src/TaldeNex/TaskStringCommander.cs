@@ -38,7 +38,7 @@ namespace TaldeNex
             string[] msgList = null;
 
             SerialPortCTRL.ReadTimeout = 500;
-            SerialPortCTRL.ChangeBaudrate(57600);
+            SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
 
             if (_downloadPlatform.Equals("CM-100"))
             {
@@ -89,7 +89,7 @@ namespace TaldeNex
                     SerialPortCTRL.ChangeBaudrate(1900);
                     SerialPortCTRL.ClearBuffer();
                     SerialPortCTRL.Write("##########################################", 300);
-                    SerialPortCTRL.ChangeBaudrate(57600);
+                    SerialPortCTRL.ChangeBaudrate(SerialPortCTRL.DEFAULT_BAUDRATE);
                     SerialPortCTRL.Write("*", 200);
                     tempMessage = SerialPortCTRL.ReadExisting();
                     int ix = tempMessage.Length - 1;
@@ -134,7 +134,7 @@ namespace TaldeNex
             {
                 // On the first timeout, sends exit and a burst of "U" and then tries "v" again; a
                 // second timeout gives up.
-                bool IsTry = true;
+                bool canRetry = true;
 
                 while (true)
                 {
@@ -173,7 +173,7 @@ namespace TaldeNex
                     }
                     catch (TimeoutException e)
                     {
-                        if (IsTry == false) break;
+                        if (canRetry == false) break;
                         try
                         {
                             SerialPortCTRL.Write("\n", 0);
@@ -186,7 +186,7 @@ namespace TaldeNex
                         catch
                         {
                         }
-                        IsTry = false;
+                        canRetry = false;
                     }
                     catch (Exception e)
                     {
