@@ -205,7 +205,7 @@ public static class ScratchHttp
 		
 		if(TSKCommon.platform.Equals("CM-150"))
 		{
-			string[]  noteArray  = {
+			string[]  itemidx  = {
 				""	//index 0
 				,HomeWindow.jsonDict["ko.CM-150.V01"]["itemidx"]["w.ko.V01.motorSpeed"].ToString()
 				,HomeWindow.jsonDict["ko.CM-150.V01"]["itemidx"]["w.ko.V01.motorSpeed"].ToString()
@@ -214,7 +214,7 @@ public static class ScratchHttp
 			};
 			
 			for(int i=1;i<=4;i++){		
-				XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", noteArray[i]);
+				XmlNode controlItem = HWProperty.getCMSingleNode("itemidx", itemidx[i]);
 				if(controlItem != null){
 					int length = int.Parse(controlItem.Attributes.GetNamedItem("length").InnerText);
 					

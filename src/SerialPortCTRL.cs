@@ -140,13 +140,13 @@ public static class SerialPortCTRL
     {
         // Returns 0 when no port is open, so callers cannot tell that apart from a read that got
         // no data.
-        int q = 0;
+        int bytesRead = 0;
         if (_port != null)
         {
             if (_port.IsOpen)
-                q = _port.Read(buffer, offset, count);
+                bytesRead = _port.Read(buffer, offset, count);
         }
-        return q;
+        return bytesRead;
     }
 
     /// <summary>
