@@ -51,20 +51,20 @@ public class Element
 
     public void fromString(string str)
     {
-        // Split always gives at least one item, so tempArray[0] is never null; an empty string
+        // Split always gives at least one item, so fields[0] is never null; an empty string
         // gives one empty field and no params.
-        string[] tempArray = str.Split(new string[] { "^" }, System.StringSplitOptions.None);
+        string[] fields = str.Split(new string[] { "^" }, System.StringSplitOptions.None);
 
-        if (tempArray[0] != null)
-            lineState = TSKCommand.getLineState(tempArray[0]);
+        if (fields[0] != null)
+            lineState = TSKCommand.getLineState(fields[0]);
 
-        if (tempArray.Length > 1)
+        if (fields.Length > 1)
         {
-            for (int ix = 1; ix < tempArray.Length; ix++)
+            for (int ix = 1; ix < fields.Length; ix++)
             {
                 // Params are appended, so calling fromString again adds to the old list rather
                 // than replacing it.
-                paramList.Add(tempArray[ix]);
+                paramList.Add(fields[ix]);
             }
         }
     }

@@ -51,7 +51,7 @@ public class ExampleDataHelper : SingletonBase<ExampleDataHelper>
 
         foreach (var lang in languageCode) 
         {
-            ExampleDataSet set = new ExampleDataSet(lang.ToString());
+            ExampleDataSet set = new ExampleDataSet(lang);
 
             UpdateExampleDATA(set);
 
@@ -89,8 +89,8 @@ public class ExampleDataHelper : SingletonBase<ExampleDataHelper>
             // are.
             Array.Sort<TextAsset>(assets, delegate(TextAsset t1, TextAsset t2)
             {
-                string num1 = string.Empty;
-                string num2 = string.Empty;
+                string padded1 = string.Empty;
+                string padded2 = string.Empty;
 
                 string[] n1 = t1.name.Split('_');
                 string[] n2 = t2.name.Split('_');
@@ -99,19 +99,19 @@ public class ExampleDataHelper : SingletonBase<ExampleDataHelper>
                 {
                     try { n1[j] = Convert.ToInt16(n1[j]).ToString("D3"); }
                     catch (Exception) { }
-                    num1 += n1[j];
-                    if (j < n1.Length - 1) num1 += '_';
+                    padded1 += n1[j];
+                    if (j < n1.Length - 1) padded1 += '_';
                 }
 
                 for (int j = 0; j < n2.Length; j++)
                 {
                     try { n2[j] = Convert.ToInt16(n2[j]).ToString("D3"); }
                     catch (Exception) { }
-                    num2 += n2[j];
-                    if (j < n2.Length - 1) num2 += '_';
+                    padded2 += n2[j];
+                    if (j < n2.Length - 1) padded2 += '_';
                 }
 
-                return num1.CompareTo(num2);
+                return padded1.CompareTo(padded2);
             });
 
             // A controller folder with no assets keeps example as null.
@@ -122,7 +122,7 @@ public class ExampleDataHelper : SingletonBase<ExampleDataHelper>
             cont.example = new ExampleData[assets.Length];
             for (int j = 0; j < assets.Length; j++)
             {
-                TextAsset asset = (TextAsset)assets[j];
+                TextAsset asset = assets[j];
                 cont.example[j]= new ExampleData(asset);
             }
         }
@@ -134,7 +134,7 @@ public class ExampleDataHelper : SingletonBase<ExampleDataHelper>
     /// Returns null when no set matches the current language or no controller matches
     /// TSKCommon.platform. Unlike the other helpers, it does not fall back to the first language.
     /// </summary>
-    public ExampleData[] getExamplehData()
+    public ExampleData[] getExampleData()
     {
         string curLangCode = Localization.Instance.currentLanguageCode;
 

@@ -46,7 +46,7 @@ public class ExampleListWindow : SubWindowBase
         this.exampleList.Clear();
 
         int index = 0;
-        ExampleData[] examples = SingletonBase<ExampleDataHelper>.Instance.getExamplehData();
+        ExampleData[] examples = SingletonBase<ExampleDataHelper>.Instance.getExampleData();
 
         foreach (ExampleData exam in examples )
         {

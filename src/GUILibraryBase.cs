@@ -251,8 +251,8 @@ public class SpriteLibrary : LibraryBase<SpriteLibrary>
 }
 
 /// <summary>
-/// The generic argument is ButtonSkin rather than SpriteSkin. StyleBase never uses T in the shown
-/// code, so the behavior is unchanged.
+/// The generic argument is ButtonSkin rather than SpriteSkin. StyleBase never uses T, so the
+/// behavior is unchanged.
 /// </summary>
 public class SpriteSkin : StyleBase<ButtonSkin>
 {
@@ -348,14 +348,14 @@ public class CheckboxLibrary : LibraryBase<CheckboxLibrary>
 		UISprite checkmarkSprite = checkbox.checkSprite;
 		UILabel label = widget.transform.FindChild("Label").GetComponent<UILabel>();
 
-		CheckboxStyle buttonDataClass = new CheckboxStyle
+		CheckboxStyle checkboxStyle = new CheckboxStyle
 		{
 			backgroundStyle = SpriteLibrary.Instance.GetStyle(backgroundSprite) as SpriteStyle,
 			checkmarkStyle = SpriteLibrary.Instance.GetStyle(checkmarkSprite) as SpriteStyle,
 			textStyle = TextLibrary.Instance.GetStyle(label) as TextStyle
 		};
 
-		return buttonDataClass;
+		return checkboxStyle;
 	}
 	public override void SetStyle(StyleData style, GameObject targetObject)
 	{

@@ -287,20 +287,20 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
             // the arrow keys or the stack is empty.
             while (true)
             {
-                RNguiIncreaseDecrease f1 = RNguiIncreaseDecrease.keyFocusedStack.Current;
+                RNguiIncreaseDecrease focused = RNguiIncreaseDecrease.keyFocusedStack.Current;
 
-                if (f1 == null)
+                if (focused == null)
                 {
                     break;
                 }
 
-                if (!f1.gameObject.activeInHierarchy)
+                if (!focused.gameObject.activeInHierarchy)
                 {
                     RNguiIncreaseDecrease.keyFocusedStack.RemoveCurrent();
                 }
                 else
                 {
-                    f1.CheckPressArrowKey();
+                    focused.CheckPressArrowKey();
                     break;
                 }
             }
@@ -336,7 +336,7 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
 
         UIControlBase currentKeyFocus = FindCurrentKeyFocus();
         UIItemsRootBase currentKeyFocusAsItemsRoot = currentKeyFocus as UIItemsRootBase;
-        UIItemsRootControl currnetKeyFocusAsItemsRootControl = currentKeyFocus as UIItemsRootControl;
+        UIItemsRootControl currentKeyFocusAsItemsRootControl = currentKeyFocus as UIItemsRootControl;
 
         if (currentKeyFocus != null)
         {
@@ -357,22 +357,22 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
                     }
                 }
 
-                if (currnetKeyFocusAsItemsRootControl != null && currnetKeyFocusAsItemsRootControl.useCopyPaste)
+                if (currentKeyFocusAsItemsRootControl != null && currentKeyFocusAsItemsRootControl.useCopyPaste)
                 {
                     if (CurrentKeyCombine == KeyCombine.Ctrl && copyKeyPress)
                     {
-                        currnetKeyFocusAsItemsRootControl.OnCopy();
+                        currentKeyFocusAsItemsRootControl.OnCopy();
                     }
 
                     if (CurrentKeyCombine == KeyCombine.Ctrl && undoKeyPress)
                     {
-                        currnetKeyFocusAsItemsRootControl.OnUndo();
+                        currentKeyFocusAsItemsRootControl.OnUndo();
                     }
 
                     // Ctrl+Shift+Z redoes; plain Ctrl+Z undoes.
                     if (CurrentKeyCombine == KeyCombine.Ctrl_Shift && undoKeyPress)
                     {
-                        currnetKeyFocusAsItemsRootControl.OnRedo();
+                        currentKeyFocusAsItemsRootControl.OnRedo();
                     }
                 }
             }
@@ -382,11 +382,11 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
         // a confirm or prompt window is open.
         if (CurrentKeyCombine == KeyCombine.Ctrl && pasteKeyPress && ClipboardHelper.IsCopied)
         {
-            currnetKeyFocusAsItemsRootControl = UIItemsRootControl.CopiedFocus;
+            currentKeyFocusAsItemsRootControl = UIItemsRootControl.CopiedFocus;
 
-            if (currnetKeyFocusAsItemsRootControl != null)
+            if (currentKeyFocusAsItemsRootControl != null)
             {
-                currnetKeyFocusAsItemsRootControl.OnPaste();
+                currentKeyFocusAsItemsRootControl.OnPaste();
             }
         }
 
@@ -556,11 +556,11 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
 
         // Set before ChangeLanguage below so the first change already asks the font for the glyphs
         // of each entry.
-        SingletonBase<Localization>.Instance.onChangeLanguage = delegate(string lang_)
+        SingletonBase<Localization>.Instance.onChangeLanguage = delegate(string changedLanguage)
         {
-            foreach (string lang__ in SingletonBase<Localization>.Instance.data)
+            foreach (string text in SingletonBase<Localization>.Instance.data)
             {
-                uiFont.Request(lang__);
+                uiFont.Request(text);
             }
         };
 
@@ -789,7 +789,7 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
 			confirmWindow.onOK = null;
 			confirmWindow.onOK += ()=>{
 				if(!Application.isEditor) {
-					SingletonBase<UpdateCheck>.Instance.ExcuteUpdate();
+					SingletonBase<UpdateCheck>.Instance.ExecuteUpdate();
 				} else {
 					Debug.Log("Start Update");
 				}
@@ -817,7 +817,7 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
 				confirmWindow.onOK = null;
 				confirmWindow.onOK += ()=>{
 					if(!Application.isEditor) {
-						SingletonBase<UpdateCheck>.Instance.ExcuteUpdate();
+						SingletonBase<UpdateCheck>.Instance.ExecuteUpdate();
 					} else {
 						Debug.Log("Start Update");
 					}
@@ -1004,7 +1004,7 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
         StartCoroutine(_CheckAndAsyncAction(okAction, cancelAction));
     }
 
-    private IEnumerator _CheckAndAsyncAction(System.Action asyncAction, System.Action asyncAction2)
+    private IEnumerator _CheckAndAsyncAction(System.Action okAction, System.Action cancelAction)
     {
         // Waits one frame at a time until the dialog thread reports a result.
         while (!_doStartAsyncMethod && !_doCancelAsyncMethod && !_doFailAsyncMethod)
@@ -1016,9 +1016,9 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
         {
             _doStartAsyncMethod = false;
 
-            if (asyncAction != null)
+            if (okAction != null)
             {
-                asyncAction();
+                okAction();
             }
         }
 
@@ -1026,9 +1026,9 @@ public abstract class GUIMainBase : SingletonBase<GUIMainBase>
         {
             _doCancelAsyncMethod = false;
 
-            if (asyncAction2 != null)
+            if (cancelAction != null)
             {
-                asyncAction2();
+                cancelAction();
             }
         }
 

@@ -107,8 +107,8 @@ public class GraphSample : MonoBehaviour {
             Vector2 widthHeight = new Vector2( bottomRight.x - upperLeft.x, upperLeft.y - bottomRight.y );
             // Dividing by the root scale turns the world-space viewport size into the background's
             // local units.
-            Vector2 scale2 = widthHeight / Const.Root.transform.localScale.y;
-            _background.transform.localScale = new Vector3( xStep * count, scale2.y, _background.transform.localScale.z );
+            Vector2 scale = widthHeight / Const.Root.transform.localScale.y;
+            _background.transform.localScale = new Vector3( xStep * count, scale.y, _background.transform.localScale.z );
             _draggableCamera.Scroll( 100 );
         }
     }

@@ -32,7 +32,7 @@ public class HelpBlockWindow : SubWindowBase
 		if (Application.isPlaying && _helpBlockList == null) {
 			_helpBlockList = BlockDataHelper.Instance.getBlockDataUnit();
 		}
-		ShowSelectedControllerHelpBlocK();
+		ShowSelectedControllerHelpBlock();
     }
 
     public override void OnRegisterEvent()
@@ -43,12 +43,12 @@ public class HelpBlockWindow : SubWindowBase
     public override void Open()
     {
         base.Open();
-		ShowSelectedControllerHelpBlocK();
+		ShowSelectedControllerHelpBlock();
 	}
     #endregion
     #region Custom Methods...
-	private void ShowSelectedControllerHelpBlocK(){
-		bool flag = false;
+	private void ShowSelectedControllerHelpBlock(){
+		bool found = false;
 		if (_helpBlockList == null) {
 			_helpBlockList = BlockDataHelper.Instance.getBlockDataUnit();
 		}
@@ -58,11 +58,11 @@ public class HelpBlockWindow : SubWindowBase
 				if(this.OnOpenExample != null){
 					OnOpenExample(asset);
 				}
-				flag = true;
+				found = true;
 				break;
 			}
 		}
-		if(!flag){
+		if(!found){
 			if(this.OnOpenExample != null){
 				OnOpenExample(null);
 			}

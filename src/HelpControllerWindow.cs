@@ -47,9 +47,9 @@ public class HelpControllerWindow : SubWindowBase
 	private void ShowSelectedControllerTexture(){
 		// The image is found by the key "<platform> detail". With no platform set, the key is just
 		// " detail".
-		Texture2D electronic = TextureResources.Instance.GetImage(TSKCommon.platform +" detail");
+		Texture2D detail = TextureResources.Instance.GetImage(TSKCommon.platform +" detail");
 
-		this.preview.mainTexture = electronic;
+		this.preview.mainTexture = detail;
 	}
 	
     private void LoadCategoryList()

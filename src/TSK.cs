@@ -89,7 +89,7 @@ public static class TSK
         public const string UNDEFINE = "undefine";
 
         /// <summary>
-        /// Parameter-kind prefixes. GetValList splits parameters on ':' and compares the first
+        /// Parameter-kind prefixes. GetVarList splits parameters on ':' and compares the first
         /// field with these.
         /// </summary>
         public const string PARAM_SRC = "param_src";

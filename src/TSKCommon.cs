@@ -7,9 +7,9 @@ public class TSKCommon
 {
 
 
-    public const float DocVersion = (float)3.0;
+    public const float DocVersion = 3.0f;
     /// <summary>
-    /// Upper bound on program lines; the code shown here does not enforce it.
+    /// Upper bound on program lines; nothing here enforces it.
     /// </summary>
     public const int MaxLineCount = 1200;    
  
@@ -59,25 +59,25 @@ public class TSKCommon
     {
 		// Rejects punctuation anywhere in the name and a digit in first position, so "a1" passes
 		// and "1a" fails. '_' is allowed.
-		char[] fb1 = new char[]{'`','~','!','@','#','$','%','^','&','*','(',')','-','+','=','{','}','[',']',':',';','\'','"','<','>',',','.','?','/','|','\\'};
-		char[] fb2 = new char[]{'0','1','2','3','4','5','6','7','8','9'};
+		char[] forbidden = new char[]{'`','~','!','@','#','$','%','^','&','*','(',')','-','+','=','{','}','[',']',':',';','\'','"','<','>',',','.','?','/','|','\\'};
+		char[] digits = new char[]{'0','1','2','3','4','5','6','7','8','9'};
 
 		if (str.Length == 0)
         {
 			return false;
 		}
 
-		for (int i=0; i<fb1.Length; i++)
+		for (int i=0; i<forbidden.Length; i++)
         {
-			if (str.IndexOf (fb1[i]) >= 0)
+			if (str.IndexOf (forbidden[i]) >= 0)
             {
 				return false;
 			}
 		}
 
-		for (int i=0; i<fb2.Length; i++)
+		for (int i=0; i<digits.Length; i++)
         {
-			if (str[0] == fb2[i])
+			if (str[0] == digits[i])
             {
 				return false;
 			}
@@ -269,14 +269,14 @@ public class TSKCommon
     public static string[] getVarList()
     {
         varArray.Clear();
-        TSKCommon.srcTree.walkTree(new GetValList());
+        TSKCommon.srcTree.walkTree(new GetVarList());
 
         varArray.Sort();
 
         return varArray.ToArray();
     }
 
-    private class GetValList : TreeNodeCallback
+    private class GetVarList : TreeNodeCallback
     {
         public int handleTreeNode(TreeNode node)
         {

@@ -7,7 +7,7 @@ public class TreeNode
 
     private TreeNode parent;
     private List<TreeNode> children;
-    private bool chked;
+    private bool isChecked;
 	private Element element;
 
 	public TreeNode(Element data)
@@ -26,12 +26,12 @@ public class TreeNode
 
 	public void setChecked(bool chk)
     {
-		chked = chk;
+		isChecked = chk;
 	}
 
 	public bool getChecked()
     {
-		return chked;
+		return isChecked;
 	}
 
 	public void addChild(TreeNode child)

@@ -59,7 +59,7 @@ public class UpdateCheck : SingletonBase<UpdateCheck>
 		}
 	}
 	
-	public void ExcuteUpdate()
+	public void ExecuteUpdate()
 	{
 		if(!File.Exists(FullPath))
 		{

@@ -23,8 +23,8 @@ public static class Util
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
                 // Empty prefix mapping removes the default xsi/xsd namespace attributes.
                 ns.Add("", "");
-                XmlSerializer bf = new XmlSerializer(obj.GetType());
-                bf.Serialize(sw, obj, ns);
+                XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                serializer.Serialize(sw, obj, ns);
                 sw.Flush();
                 File.WriteAllBytes(fileName, fs.ToArray());
             }
@@ -44,8 +44,8 @@ public static class Util
     /// </summary>
     public static T DeserializeObjectByString<T>(string data)
     {
-        StringReader stringWriter = new StringReader(data);
-        XmlReader reader = XmlReader.Create(stringWriter);
+        StringReader stringReader = new StringReader(data);
+        XmlReader reader = XmlReader.Create(stringReader);
 
         try
         {
@@ -77,8 +77,8 @@ public static class Util
         {
             try
             {
-                XmlSerializer bf = new XmlSerializer(typeof(T));
-                return (T)bf.Deserialize(sr);
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                return (T)serializer.Deserialize(sr);
             }
             catch (Exception e)
             {
@@ -126,7 +126,7 @@ public static class Util
         }
         else if (type.IsClass)
         {
-            object toret = Activator.CreateInstance(obj.GetType());
+            object copy = Activator.CreateInstance(obj.GetType());
 
             List<FieldInfo> fields = new List<FieldInfo>(type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance));
             // Private fields of the base classes are not returned above, so they are added here.
@@ -142,11 +142,11 @@ public static class Util
                     continue;
                 }
 
-                field.SetValue(toret, DeepCopy(fieldValue));
+                field.SetValue(copy, DeepCopy(fieldValue));
             }
 
         
-            return toret;
+            return copy;
         }
         else
             throw new ArgumentException("Unknown type");

@@ -32,9 +32,9 @@ public class WMPlayer : SingletonBase<WMPlayer>
 		if(!string.IsNullOrEmpty(filePath))
 		{
 			// Quoted so a path containing spaces reaches the player as one argument.
-			string argment = '\"' + filePath + '\"';
+			string argument = '\"' + filePath + '\"';
 
-			_wmPlayerProcess.StartInfo.Arguments = argment;
+			_wmPlayerProcess.StartInfo.Arguments = argument;
 			_wmPlayerProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			_wmPlayerProcess.Start();
 		}

@@ -13,7 +13,7 @@ public class WinformThread
     public Dictionary<string, Task> taskList = new Dictionary<string, Task>();
 
     private bool _isPlayingOpenThread;
-    private Thread _dialogThead;
+    private Thread _dialogThread;
 
     public WinformThread()
     {
@@ -51,14 +51,14 @@ public class WinformThread
 
             }
         };
-        _dialogThead = new Thread(work);
-        _dialogThead.IsBackground = true;
+        _dialogThread = new Thread(work);
+        _dialogThread.IsBackground = true;
         // WinForms dialogs and the clipboard need a single-threaded apartment.
-        _dialogThead.SetApartmentState(ApartmentState.STA);
+        _dialogThread.SetApartmentState(ApartmentState.STA);
 
         // Set before Start so the worker sees true on its first check and does not exit at once.
         _isPlayingOpenThread = true;
-        _dialogThead.Start();
+        _dialogThread.Start();
     }
 
     public void Kill()
@@ -68,12 +68,12 @@ public class WinformThread
         _isPlayingOpenThread = false;
         if (!PlatformPluginsManager.IsMobile)
         {
-            if (_dialogThead != null)
+            if (_dialogThread != null)
             {
-                if (_dialogThead.IsAlive)
-                    _dialogThead.Abort();
+                if (_dialogThread.IsAlive)
+                    _dialogThread.Abort();
                 
-                _dialogThead = null;
+                _dialogThread = null;
             }
         }
         // Ends the whole process, so nothing after a Kill call runs.
