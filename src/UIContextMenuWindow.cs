@@ -72,13 +72,13 @@ public class UIContextMenuWindow : Window
         // empty space.
         if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
         {
-            GameObject hgo = UICamera.hoveredObject;
+            GameObject hoveredObject = UICamera.hoveredObject;
 
-            if (hgo != null)
+            if (hoveredObject != null)
             {
-                UIItemBase uiib = hgo.GetComponent<UIItemBase>();
+                UIItemBase hoveredItem = hoveredObject.GetComponent<UIItemBase>();
 
-                if (uiib == null || uiib.itemsRootControl != menuList)
+                if (hoveredItem == null || hoveredItem.itemsRootControl != menuList)
                     Cancel();
             }
             else
@@ -105,12 +105,12 @@ public class UIContextMenuWindow : Window
         menuList.background.cachedTransform.localScale = new Vector3(width, height, 1);
         menuList.panel.clipRange = new Vector4(0, 0, width, height);
 
-        Transform b1tf = menuList.boundary1;
-        b1tf.localPosition = new Vector3(b1tf.localPosition.x, height * 0.5f, b1tf.localPosition.z);
+        Transform topBoundary = menuList.boundary1;
+        topBoundary.localPosition = new Vector3(topBoundary.localPosition.x, height * 0.5f, topBoundary.localPosition.z);
 
-        Transform b2tf = menuList.boundary2;
+        Transform bottomBoundary = menuList.boundary2;
         // Uses boundary1's x for boundary2.
-        b2tf.localPosition = new Vector3(b1tf.localPosition.x, height * -0.5f, b2tf.localPosition.z);
+        bottomBoundary.localPosition = new Vector3(topBoundary.localPosition.x, height * -0.5f, bottomBoundary.localPosition.z);
 
 
         // 기본 항목
@@ -212,12 +212,12 @@ public class UIContextMenuWindow : Window
             CachedTransform.localPosition.z
             );
 
-        float xxx = ((position.x + BackWidth) > width) ? -BackWidth * 0.5f : BackWidth * 0.5f;
-        float yyy = ((position.y - BackHeight) < 0f) ? -BackHeight * 0.5f : BackHeight * 0.5f;
+        float offsetX = ((position.x + BackWidth) > width) ? -BackWidth * 0.5f : BackWidth * 0.5f;
+        float offsetY = ((position.y - BackHeight) < 0f) ? -BackHeight * 0.5f : BackHeight * 0.5f;
 
         CachedTransform.localPosition = new Vector3(
-            centeredPosition.x + xxx,
-            centeredPosition.y - yyy,
+            centeredPosition.x + offsetX,
+            centeredPosition.y - offsetY,
             centeredPosition.z);
     }
 }

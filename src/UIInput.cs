@@ -39,7 +39,7 @@ public class UIInput : UIStateButton
     protected UITexture mHighlight;
     protected UITexture mCaret;
     protected Texture2D mBlankTex;
-    protected bool submited;
+    protected bool submitted;
 
     public string labelText
     {
@@ -271,7 +271,7 @@ public class UIInput : UIStateButton
     
     /// <summary>
     /// Selecting copies defaultText into _text and selects all of it. Deselecting commits or
-    /// cancels: submited is set on select, so losing focus commits unless Escape is down this
+    /// cancels: submitted is set on select, so losing focus commits unless Escape is down this
     /// frame.
     /// </summary>
     protected void OnSelect(bool isSelected)
@@ -288,7 +288,7 @@ public class UIInput : UIStateButton
             _lastIME = String.Empty;
             current = this;
 
-            submited = true;
+            submitted = true;
             _text = defaultText;
                         
             if (isPassword)
@@ -318,7 +318,7 @@ public class UIInput : UIStateButton
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                submited = false;
+                submitted = false;
             }
             
             this.label.showLastPasswordChar = false;
@@ -333,9 +333,9 @@ public class UIInput : UIStateButton
             }
             
             
-            if (submited)
+            if (submitted)
             {
-                submited = false;
+                submitted = false;
                 // An empty submit takes emptyText, and the committed value becomes the new default
                 // so the next select starts from it.
                 if (String.IsNullOrEmpty(this.labelText))
@@ -1205,11 +1205,11 @@ public class UIInput : UIStateButton
     }
     
     /// <summary>
-    /// Deselecting with submited set makes OnSelect(false) commit and call onSubmit.
+    /// Deselecting with submitted set makes OnSelect(false) commit and call onSubmit.
     /// </summary>
     protected virtual void DoReturn()
     {
-        submited = true;
+        submitted = true;
         selected = false;
         this._UpdateLabel();
     }

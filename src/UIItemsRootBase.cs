@@ -107,7 +107,7 @@ public abstract class UIItemsRootBase : UIControlBase
     #region 드래그 or 스크롤
     public bool useDragdropOrScroll = false;
     public static UIItemsRootBase HoveredRoot { get; protected set; }
-    protected Vector2 _downScreenPostion;
+    protected Vector2 _downScreenPosition;
     protected Vector3 _downRootPosition;
     protected float _accumulationDragDelta = 0f;
     protected RealDeltaTime _realDeltaTime;
@@ -458,7 +458,7 @@ public abstract class UIItemsRootBase : UIControlBase
             Vector2 virtualOrigin = (Vector2)(itemsRoot.transform.localPosition - _downRootPosition);
             // Screen pixels are divided by the height scale so the offset is in UI units whatever
             // the resolution.
-            Vector2 currentDelta = (UICamera.lastTouchPosition - _downScreenPostion) / ScreenResolution.HeightScale;
+            Vector2 currentDelta = (UICamera.lastTouchPosition - _downScreenPosition) / ScreenResolution.HeightScale;
             // Divided by the zoom so that items follow the pointer in the root's scaled space.
             Vector2 virtualDelta = (currentDelta - virtualOrigin) / _ZoomScale;
 
@@ -469,7 +469,7 @@ public abstract class UIItemsRootBase : UIControlBase
 
     public void PressDownItem(UIItemBase item)
     {
-        _downScreenPostion = UICamera.lastTouchPosition;
+        _downScreenPosition = UICamera.lastTouchPosition;
         _downRootPosition = itemsRoot.transform.localPosition;
         downTime = Time.time;
 

@@ -182,12 +182,12 @@ public abstract class UIItemsRootControl : UIItemsRootBase
                 float delta = 0;
                 switch (direction)
                 {
-                    case Direction.Horizontal: delta = -UICamera.lastTouchPosition.x + _downScreenPostion.x; break;
-                    case Direction.Vertical: delta = UICamera.lastTouchPosition.y - _downScreenPostion.y; break;
+                    case Direction.Horizontal: delta = -UICamera.lastTouchPosition.x + _downScreenPosition.x; break;
+                    case Direction.Vertical: delta = UICamera.lastTouchPosition.y - _downScreenPosition.y; break;
                 }
 
                 delta = delta * columsCount / (_ItemGapsize * ScreenResolution.HeightScale);
-                _downScreenPostion = UICamera.lastTouchPosition;
+                _downScreenPosition = UICamera.lastTouchPosition;
 
                 if (delta != 0)
                 {

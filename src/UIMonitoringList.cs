@@ -47,8 +47,8 @@ public class UIMonitoringList : UIItemsRootControl
 				float delta = 0;
 				switch(direction)
 				{
-					case Direction.Horizontal: delta = -UICamera.lastTouchPosition.x + _downScreenPostion.x; break;
-					case Direction.Vertical: delta = +UICamera.lastTouchPosition.y - _downScreenPostion.y; break;
+					case Direction.Horizontal: delta = -UICamera.lastTouchPosition.x + _downScreenPosition.x; break;
+					case Direction.Vertical: delta = +UICamera.lastTouchPosition.y - _downScreenPosition.y; break;
 				}
 				
 				// Converts a screen-pixel delta into a fractional item index: pixels over one gap
@@ -57,7 +57,7 @@ public class UIMonitoringList : UIItemsRootControl
 				delta = delta * columsCount / (_ItemGapsize * ScreenResolution.HeightScale);
 				// The reference resets every frame, so each frame applies only the movement since
 				// the last one.
-				_downScreenPostion = UICamera.lastTouchPosition;
+				_downScreenPosition = UICamera.lastTouchPosition;
 				
 				if(delta != 0) 
 				{
@@ -311,12 +311,12 @@ public class UIMonitoringList : UIItemsRootControl
 				
 		// Adds half the visible count so the root's offset centres the view on the window, then
 		// divides by columns to get rows.
-		var floatColumnms = (_toleranceFloatCount/2 + floatIndex) / columsCount;
+		var floatColumns = (_toleranceFloatCount/2 + floatIndex) / columsCount;
 		var itemsRootLocalPos = itemsRoot.localPosition;
 		switch(direction)
 		{
-			case Direction.Horizontal: itemsRoot.localPosition = new Vector3(_ItemGapsize * (-floatColumnms + 0.5f) - _ZoomScale * _BoundaryCenterX, itemsRootLocalPos.y, itemsRootLocalPos.z); break;
-			case Direction.Vertical: itemsRoot.localPosition = new Vector3(itemsRootLocalPos.x, _ItemGapsize * (+floatColumnms - 0.5f) + _ZoomScale * _BoundaryCenterY, itemsRootLocalPos.z); break;
+			case Direction.Horizontal: itemsRoot.localPosition = new Vector3(_ItemGapsize * (-floatColumns + 0.5f) - _ZoomScale * _BoundaryCenterX, itemsRootLocalPos.y, itemsRootLocalPos.z); break;
+			case Direction.Vertical: itemsRoot.localPosition = new Vector3(itemsRootLocalPos.x, _ItemGapsize * (+floatColumns - 0.5f) + _ZoomScale * _BoundaryCenterY, itemsRootLocalPos.z); break;
 		}
 
 		// The activation range spans ToleranceCount items starting from the focused index.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class UIPercentGaugeBar : UIControlBase 
 {
-	#region PUBIC
+	#region PUBLIC
 
 	public UISprite barBackground;
 	public UISprite barForeground;

@@ -12,7 +12,7 @@ public class UIProgressWindow : Window
     public GameObject spinner;
     public GameObject spinner2; // center
 
-    private Transform _spinnerTransfrom, _spinnerTransfrom2;
+    private Transform _spinnerTransform, _spinnerTransform2;
     private bool _isSpinning;
 
     public float speed = 5.0f;
@@ -22,8 +22,8 @@ public class UIProgressWindow : Window
     {
 
         base.Awake();
-        _spinnerTransfrom = spinner.transform;
-        _spinnerTransfrom2 = spinner2.transform;
+        _spinnerTransform = spinner.transform;
+        _spinnerTransform2 = spinner2.transform;
 
         onOpen += _StartProgress;
         onClose += _StopProgress;
@@ -39,10 +39,10 @@ public class UIProgressWindow : Window
             {
                 // Rotation is added per frame, not scaled by time, so spin speed follows frame
                 // rate.
-                _spinnerTransfrom.localEulerAngles += Vector3.back * speed;
+                _spinnerTransform.localEulerAngles += Vector3.back * speed;
 
-                if (_spinnerTransfrom2 != null)
-                    _spinnerTransfrom2.localEulerAngles += Vector3.back * speed2;
+                if (_spinnerTransform2 != null)
+                    _spinnerTransform2.localEulerAngles += Vector3.back * speed2;
             }
 
             yield return null;

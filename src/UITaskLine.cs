@@ -226,16 +226,16 @@ public class UITaskLine : UIListItem3
             
         for (int i = 0; i < _elements.Count; i++)
         {
-            string ret = _elements[i].UIText;
+            string text = _elements[i].UIText;
 
-            if (string.IsNullOrEmpty(ret))
+            if (string.IsNullOrEmpty(text))
             {
                 // Empty columns give a tab so the text columns keep their alignment.
                 sb.Append("\t");
             }
             else
             {
-                sb.Append(string.Format("{0} ", ret.TrimStart(' ')));
+                sb.Append(string.Format("{0} ", text.TrimStart(' ')));
             }
         }
 

@@ -253,12 +253,12 @@ public class UITaskSource : UIList3
 					case Direction.Horizontal:
 						// In Horizontal mode screen X moves the item index and Y moves the column
 						// offset; Vertical mode swaps the axes.
-						deltaXRatio = -UICamera.lastTouchPosition.x + _downScreenPostion.x;
-						deltaYRatio = UICamera.lastTouchPosition.y - _downScreenPostion.y;
+						deltaXRatio = -UICamera.lastTouchPosition.x + _downScreenPosition.x;
+						deltaYRatio = UICamera.lastTouchPosition.y - _downScreenPosition.y;
 						break;
 					case Direction.Vertical:
-						deltaXRatio = UICamera.lastTouchPosition.y - _downScreenPostion.y;
-						deltaYRatio = -UICamera.lastTouchPosition.x + _downScreenPostion.x;
+						deltaXRatio = UICamera.lastTouchPosition.y - _downScreenPosition.y;
+						deltaYRatio = -UICamera.lastTouchPosition.x + _downScreenPosition.x;
 						break;
 				}
 
@@ -269,7 +269,7 @@ public class UITaskSource : UIList3
 				deltaYRatio = deltaYRatio / (ViewWidth * ScreenResolution.HeightScale);
 
 				// The anchor is reset every frame, so each frame applies only its own movement.
-				_downScreenPostion = UICamera.lastTouchPosition;
+				_downScreenPosition = UICamera.lastTouchPosition;
 
 				if (deltaXRatio != 0)
 				{

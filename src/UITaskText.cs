@@ -22,10 +22,9 @@ public class UITaskText : UITaskElement
 
 	public override void SetValue(float xPos, TaskElement element)
 	{
-		// The name is inverted: this is true when the text is not empty.
-		bool textNull = string.IsNullOrEmpty(element.text) == false;
+		bool hasText = string.IsNullOrEmpty(element.text) == false;
 
-		SetTextActive(textNull);
+		SetTextActive(hasText);
 		SetBackgroundActive(element.clickable);
 
 		this._text.text = element.text;

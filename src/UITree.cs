@@ -153,13 +153,13 @@ public class UITree : UIItemsRootBase
 				float dragAmount = 0;
 				
 				// 미세한 픽셀단위 오차를 잡으려고 OnDrag()이벤트함수 대신 mousePosition차이로 계산하였다.
-				dragAmount = UICamera.lastTouchPosition.y - _downScreenPostion.y;
+				dragAmount = UICamera.lastTouchPosition.y - _downScreenPosition.y;
 				// Pixels are converted to item units. Example: 60 px at gap 30 and HeightScale 2
 				// is one item.
 				dragAmount /= _ItemGapsize * ScreenResolution.HeightScale;
 				
 				// The baseline is reset each frame so only new movement is counted.
-				_downScreenPostion = UICamera.lastTouchPosition;
+				_downScreenPosition = UICamera.lastTouchPosition;
 				if (dragAmount != 0)
 				{
 					_FocusByDeltaFloatIndex(dragAmount);
@@ -355,12 +355,12 @@ public class UITree : UIItemsRootBase
 		
 		int intIndex = _ConvertFloatIndexToIntIndex(floatIndex);
 		int offset = intIndex;
-		int range2 = intIndex + toleranceInt;
+		int endIndex = intIndex + toleranceInt;
 		// Only items from the focused index through one visible page stay active. The rest are
 		// hidden.
 		foreach (UITreeItem child in items)
 		{
-			if (child.ItemIndex >= offset && child.ItemID < range2)
+			if (child.ItemIndex >= offset && child.ItemID < endIndex)
 			{
 				if (!child.Active) child.SetActive(true);
 			}

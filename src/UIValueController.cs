@@ -61,7 +61,7 @@ public class UIValueController : RNguiIncreaseDecrease
     public ControlValue CtrlValue { get { return _controlValue; } set { _controlValue = value; } }
     private bool _isForceChanged;
 
-    private bool _initCollierDone;
+    private bool _initColliderDone;
     private float _prevValue = float.MinValue;
 
     public override bool Selected
@@ -138,8 +138,8 @@ public class UIValueController : RNguiIncreaseDecrease
     {
         // The collider is sized once, after layout, to match the background, and sized again after
         // each resolution change.
-        if ( !_initCollierDone ) {
-            _initCollierDone = true;
+        if ( !_initColliderDone ) {
+            _initColliderDone = true;
             if ( collider as BoxCollider != null ) {
                 BoxCollider boxCollider = collider as BoxCollider;
                 boxCollider.size = new Vector3( _background.transform.localScale.x, _background.transform.localScale.y, 0 );
@@ -162,7 +162,7 @@ public class UIValueController : RNguiIncreaseDecrease
     }
     protected override void OnChangeResolution()
     {
-        _initCollierDone = false;
+        _initColliderDone = false;
     }
     /// <summary>
     /// Value is set before format is assigned, so it is rounded and clamped with the new min and
