@@ -63,18 +63,18 @@ public class ColorLibrary : MonoBehaviour
 
 	public Color Find(string key)
 	{
-		ColorItem colorIten = colorItems.Find((ColorItem c) =>
+		ColorItem colorItem = colorItems.Find((ColorItem c) =>
 		{
 			return c.key == key;
 		});
 
-		if(colorIten == null)
+		if(colorItem == null)
         {
 			// An unknown key yields magenta so that a missing colour shows up on screen.
 			return Color.magenta;
         } 
 
-		return colorIten.color;
+		return colorItem.color;
 	}
 
 	/// <summary>

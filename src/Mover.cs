@@ -14,7 +14,7 @@ public class Mover : ToggleEffector
     [SerializeField]
     protected Transform _goalTransform;
 
-    private bool _donInit = false;      // 현재 이 오브젝트의 상태값이 초기화 되었는지 확인함.
+    private bool _doneInit = false;      // 현재 이 오브젝트의 상태값이 초기화 되었는지 확인함.
 
     protected Vector3 _startLocalPosition = Const.NAN_VECTOR3;      // 자신의 시작상태 위치
     protected Vector3 _goalLocalPosition = Const.NAN_VECTOR3;       // 목표지점의 상태 위치
@@ -25,7 +25,7 @@ public class Mover : ToggleEffector
         _InitializeStatePosition();
     }
     private void _InitializeStatePosition() {
-        _donInit = true;
+        _doneInit = true;
         // Whichever position the object starts at is taken as its current state, and the other end
         // is worked out from _goalTransform.
         switch ( State ) {
@@ -47,9 +47,9 @@ public class Mover : ToggleEffector
     }
     protected void LateUpdate()
     {
-        // A resolution change clears _donInit, so both end points are computed again next
+        // A resolution change clears _doneInit, so both end points are computed again next
         // LateUpdate from the current layout.
-        if ( !_donInit ) {
+        if ( !_doneInit ) {
             _InitializeStatePosition();
         }
     }
@@ -60,7 +60,7 @@ public class Mover : ToggleEffector
 
     public void OnChangeResolution()
     {
-        _donInit = false;
+        _doneInit = false;
     }
 
     protected override void _BeginStartState()

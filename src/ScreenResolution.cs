@@ -84,7 +84,7 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
     public UIRoot rootUI;
     public UICamera cameraUI;
 
-    private float _miniumRatio;
+    private float _minimumRatio;
     private float _framePerSeconds;
 
     private static bool isLogging;
@@ -96,7 +96,7 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
         base.OnAwake();
 
         // Design aspect ratio; 540/265 is about 2.04.
-        _miniumRatio = _resolutionSize.x / _resolutionSize.y;
+        _minimumRatio = _resolutionSize.x / _resolutionSize.y;
 
         // Keeps the original design size, because _resolutionSize is overwritten below.
         Vector2 sceneSize = _resolutionSize;
@@ -108,12 +108,12 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
             if (Application.platform == RuntimePlatform.Android)
             {
                 float screenRatio = Screen.width / (float)Screen.height;
-                bool wVSh = _miniumRatio > screenRatio;
+                bool isNarrower = _minimumRatio > screenRatio;
 
                 // On Android, a screen narrower than the design ratio keeps the design width and
                 // gets a taller virtual height. Example: on 1080x720, diff is 0.5, so the size
                 // becomes 540x360 and manualHeight is 360.
-                if (wVSh)
+                if (isNarrower)
                 {
                     float diff = sceneSize.x / Screen.width;
 
@@ -136,7 +136,7 @@ public class ScreenResolution : SingletonBase<ScreenResolution>
             {
                 // On other platforms, a window narrower than the design ratio is widened to
                 // height*ratio; otherwise it is set to the current _resolutionSize.
-                int newWidth = Mathf.RoundToInt(Screen.height * _miniumRatio);
+                int newWidth = Mathf.RoundToInt(Screen.height * _minimumRatio);
 
                 Debug.Log("screen size : " + Screen.width + "(" + newWidth + ")");
 

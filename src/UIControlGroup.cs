@@ -21,16 +21,16 @@ public class UIControlGroup : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            Transform childTranform = transform.GetChild(i);
+            Transform childTransform = transform.GetChild(i);
             
-            if(_itemsRootTransformList.Contains(childTranform))
+            if(_itemsRootTransformList.Contains(childTransform))
             {
-                childTranform.gameObject.SetActive(true);
-                childTranform.SendMessage("Open", SendMessageOptions.DontRequireReceiver);
+                childTransform.gameObject.SetActive(true);
+                childTransform.SendMessage("Open", SendMessageOptions.DontRequireReceiver);
             }
             else
             {
-                childTranform.gameObject.SetActive(true);
+                childTransform.gameObject.SetActive(true);
             }
         }
     }
@@ -51,16 +51,16 @@ public class UIControlGroup : MonoBehaviour
 
         for (int i = 0; i < transform.childCount; i++)
         {
-            Transform childTranform = transform.GetChild(i);
+            Transform childTransform = transform.GetChild(i);
 
             // Only logs the error; a Window child is still processed.
-            if (childTranform.GetComponent<Window>() != null)
+            if (childTransform.GetComponent<Window>() != null)
                 Debug.LogError("해당 그룹 하위에는 Window가 존재할 수 없습니다.");
 
-            UIItemsRootControl iirc = childTranform.GetComponent<UIItemsRootControl>();
+            UIItemsRootControl itemsRoot = childTransform.GetComponent<UIItemsRootControl>();
 
-            if (iirc != null)
-                _itemsRootTransformList.Add(iirc.transform);
+            if (itemsRoot != null)
+                _itemsRootTransformList.Add(itemsRoot.transform);
         }
     }
 }
