@@ -133,7 +133,7 @@ public abstract class UIItemsRootControl : UIItemsRootBase
         return items.Find(item => item.ItemID == itemID);
     }
 
-    public abstract UIItemBase FindItemByDirectionPosition(float directionPostion);
+    public abstract UIItemBase FindItemByDirectionPosition(float directionPosition);
     #endregion
 
     #region Unity Methods

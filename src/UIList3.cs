@@ -100,11 +100,11 @@ public class UIList3 : UIItemsRootControl {
 	}
 
 	// Get Item
-	public override UIItemBase FindItemByDirectionPosition(float directionPostion) {
+	public override UIItemBase FindItemByDirectionPosition(float directionPosition) {
 		// The half-gap offset rounds to the nearest row: with a gap of 40, a position of 19 gives
 		// row 0 and 21 gives row 1.
 		float itemHeight = _ItemGapsize;
-		int itemIndex = Mathf.FloorToInt( ( directionPostion + itemHeight * 0.5f ) / itemHeight );
+		int itemIndex = Mathf.FloorToInt( ( directionPosition + itemHeight * 0.5f ) / itemHeight );
 		return ( itemIndex < 0 || itemIndex >= ItemCount ) ? null : items[itemIndex];
 	}
 	

@@ -208,12 +208,12 @@ public class UIMonitoringList : UIItemsRootControl
 		Reorder();
 	}
 	
-	public override UIItemBase FindItemByDirectionPosition(float directionPostion)
+	public override UIItemBase FindItemByDirectionPosition(float directionPosition)
 	{
 		var itemsgap = _ItemGapsize;
 		// Rounds to the nearest slot: adding half a gap means positions from -gap/2 up to gap/2
 		// map to index 0.
-		var index = Mathf.FloorToInt((directionPostion + itemsgap * 0.5f) / itemsgap);
+		var index = Mathf.FloorToInt((directionPosition + itemsgap * 0.5f) / itemsgap);
 		if(index < 0 || index >= ItemCount) return null;
 		return items[index];
 	}
