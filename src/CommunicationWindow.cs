@@ -169,7 +169,7 @@ public class CommunicationWindow : MainWindowBase
             {
                 // The "\\.\" prefix is the Windows device path form, which allows COM port numbers
                 // above 9.
-                connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
+                connected = SerialPortCTRL.openPort(PlatformPluginsManager.ConvertAddressPrefix(SelectedPortName));
             }
             catch (Exception e)
             {

@@ -287,7 +287,7 @@ public class ConnectionWindow : MainWindowBase
                 {
                     // Opening runs off the main thread so a slow open does not freeze the UI; the
                     // prefix makes it a Win32 device path.
-                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
+                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.ConvertAddressPrefix(SelectedPortName));
                 }
                 catch (System.Exception e)
                 {
@@ -408,7 +408,7 @@ public class ConnectionWindow : MainWindowBase
             () => {
                 try
                 {
-                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + SelectedPortName);
+                    connected = SerialPortCTRL.openPort(PlatformPluginsManager.ConvertAddressPrefix(SelectedPortName));
                 }
                 catch (System.Exception e)
                 {

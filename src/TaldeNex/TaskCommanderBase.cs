@@ -110,7 +110,7 @@ namespace TaldeNex
                         Debug.Log("searching " + portNames[ix]);
                         // Runs the open on a worker thread so a port that hangs on open does not
                         // freeze frames; the coroutine polls the flag each frame.
-                        portIsAvailable = SerialPortCTRL.openPort(PlatformPluginsManager.portPrefix + portNames[ix]);
+                        portIsAvailable = SerialPortCTRL.openPort(PlatformPluginsManager.ConvertAddressPrefix(portNames[ix]));
                     }
                     catch (Exception e)
                     {
